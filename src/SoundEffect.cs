@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SoundEffect : MonoBehaviour {
+
+	public void PlaySoundEffect(string path)
+	{
+	}
+}
