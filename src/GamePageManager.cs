@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using Fun.ADSDK;
 
 /**
  * Page管理器基类

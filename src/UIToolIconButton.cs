@@ -1,4 +1,5 @@
 using DG.Tweening;
+using Fun.ADSDK;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

@@ -1,4 +1,5 @@
 using ADFix;
+using Fun.ADSDK;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
