@@ -105,6 +105,23 @@ namespace UnityEngine
             return go;
         }
 
+        // As the engine's serializer does for a new component: null serialized lists, arrays and classes are made empty.
+        internal static void FillSerialized(Component c)
+        {
+            if (c.GetType().Assembly == s_engine)
+            {
+                return;
+            }
+            foreach (FieldInfo f in Fields(c.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(c) == null && t != typeof(string) && !typeof(Object).IsAssignableFrom(t))
+                {
+                    f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t, true));
+                }
+            }
+        }
+
         private static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
         {
             foreach (FieldInfo f in Fields(src.GetType()))

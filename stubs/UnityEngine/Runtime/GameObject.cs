@@ -145,7 +145,9 @@ namespace UnityEngine
             HostLoop.s_creating = true;
             try
             {
-                return (Component)Activator.CreateInstance(type, true);
+                var c = (Component)Activator.CreateInstance(type, true);
+                Cloner.FillSerialized(c);
+                return c;
             }
             finally
             {

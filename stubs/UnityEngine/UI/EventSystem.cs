@@ -105,9 +105,10 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
+            Graphic.s_Enabled.RemoveAll(g => g == null);
             foreach (Graphic g in Graphic.s_Enabled.ToArray())
             {
-                Canvas canvas = g != null && g.raycastTarget && g.IsActive() ? g.canvas : null;
+                Canvas canvas = g.raycastTarget && g.IsActive() ? g.canvas : null;
                 RectTransform rect = canvas != null ? g.rectTransform : null;
                 if (rect == null || !CanvasGroup.Allows(g.transform, true))
                 {
