@@ -7,7 +7,7 @@ public class BlockLayer : MonoBehaviour {
 	{
 
 	}
-	void Start () 
+	void Awake () 
 	{
 		m_instance = this;
 	}

@@ -28,10 +28,10 @@ public class GameManager {
     }
 
     /// <summary>
-    /// Only the "rateUs" preference is reset.
+    /// Only the "rate_us" preference is reset.
     /// </summary>
     public void ResetAll() {
-        PlayerPrefs.SetInt("rateUs", 0);
+        PlayerPrefs.SetInt("rate_us", 0);
     }
 
     //解锁人物

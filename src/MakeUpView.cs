@@ -335,7 +335,7 @@ public class MakeUpView : CommonViewManager
 			saveTex = null;
 		}
 
-		saveTex = new Texture();
+		saveTex = new Texture2D(1, 1);
 		// Show the source image first, so that Init starts the canvas from the restored texture.
 		rtp.isShowSource = true;
 		rtp.Init();

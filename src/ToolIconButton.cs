@@ -173,6 +173,7 @@ public class ToolIconButton : MonoBehaviour,IPointerClickHandler
     private void ShowIapPopUp()
     {
         var popUpObj = Instantiate(Resources.Load<Transform>("IapPopUp"));
+        popUpObj.GetComponent<IapPopUp>().shopType = iapShopType;
         popUpObj.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
         popUpObj.localScale = Vector3.one;
         popUpObj.localPosition = Vector3.zero;

@@ -236,6 +236,7 @@ public class UIToolIconButton : MonoBehaviour
     private void ShowIapPopUp()
     {
         Transform t = Instantiate(Resources.Load<Transform>("IapPopUp"));
+        t.GetComponent<IapPopUp>().shopType = iapShopType;
         t.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
         t.localScale = Vector3.one;
         t.localPosition = Vector3.zero;

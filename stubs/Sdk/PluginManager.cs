@@ -101,10 +101,13 @@ public class PluginManager : MonoBehaviour
         OnEndIapEvent?.Invoke();
     }
 
+    // Test hook (stand-in only): a test sets this to have a rewarded video ready; the reward still comes only from ReportReward.
+    public bool rewardedVideoReady;
+
     public bool ShowRewardAdOrShowCrossIfRewardNotReady(Action<string, int, bool> callback)
     {
-        Debug.Log("PluginManager: no rewarded video is ready.");
-        return false;
+        Debug.Log(rewardedVideoReady ? "PluginManager: rewarded video shown." : "PluginManager: no rewarded video is ready.");
+        return rewardedVideoReady;
     }
 
     public void RequestPermission()

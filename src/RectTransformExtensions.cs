@@ -1,0 +1,10 @@
+// Small helpers on RectTransform used by the page views.
+using UnityEngine;
+
+public static class RectTransformExtensions
+{
+    public static void SetAnchoredPosY(this RectTransform rectTransform, float y)
+    {
+        rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, y);
+    }
+}
