@@ -352,56 +352,6 @@ namespace UnityEngine
             Require(Deliver(methodName, value), methodName, options);
         }
 
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object value)
-        {
-            BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool any = false;
-            foreach (GameObject go in HostLoop.Walk(this, true, new List<GameObject>()))
-            {
-                any |= go.Deliver(methodName, value);
-            }
-            Require(any, methodName, options);
-        }
-
-        public void SendMessageUpwards(string methodName)
-        {
-            SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName, object value)
-        {
-            SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            SendMessageUpwards(methodName, null, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            bool any = false;
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                any |= t.m_gameObject.Deliver(methodName, value);
-            }
-            Require(any, methodName, options);
-        }
-
         private void Require(bool delivered, string methodName, SendMessageOptions options)
         {
             if (!delivered && options == SendMessageOptions.RequireReceiver)
