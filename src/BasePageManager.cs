@@ -36,7 +36,7 @@ public class BasePageManager : MonoBehaviour {
 
     void OnApplicationQuit() {
         // Ticks are 100 ns, so ticks * 1e-7 / 60 gives minutes; 600,000,000 ticks is 1 minute.
-        var time = (int)(System.DateTime.Now.Ticks * 0.0000001f / 60);
+        var time = (int)(System.DateTime.Now.Ticks * 0.0000001 / 60);
         PlayerPrefs.SetInt("emotionTime", time);
         PlayerPrefs.Save();
     }

@@ -155,6 +155,9 @@ public class DressUpView : CommonViewManager {
         if (MainRole.Instance.lipstickDiy2Tex != null) {
             girlTrans.Find("lipstickDiy2").GetComponent<RenderTexturePainter>().sourceTexture = MainRole.Instance.lipstickDiy2Tex;
         }
+        if (MainRole.Instance.lipstickDiy3Tex != null) {
+            girlTrans.Find("lipstickDiy3").GetComponent<RenderTexturePainter>().sourceTexture = MainRole.Instance.lipstickDiy3Tex;
+        }
     }
 
     /// <summary>

@@ -121,10 +121,10 @@ public abstract class GamePageManager : BasePageManager {
     }
 
     void OnCandyAdsRemoveHandler(AdType type) {
-        // Closing an interstitial or rewarded ad clears the block layer and the loading screen.
+        // Closing an interstitial or rewarded ad clears the block layer and the loading screen, if one is still up.
         if (type == AdType.AdTypeInterstitialAds || type == AdType.AdTypeRewardedAds) {
             NewBlockLayer.Remove();
-            Loading.current.Remove();
+            if (Loading.current) Loading.current.Remove();
             RemoveNativeBlack();
         }
     }

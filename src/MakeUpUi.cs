@@ -144,8 +144,7 @@ public class MakeUpUi : CommonUIManager
     }
 
     /// <summary>
-    /// Unlocks every icon in every category, including those under inactive objects. Face paint
-    /// icons are not in this list.
+    /// Unlocks every icon in every category, including those under inactive objects.
     /// </summary>
     public void UnlockMakeUp()
     {
@@ -205,6 +204,11 @@ public class MakeUpUi : CommonUIManager
         }
 
         foreach (var item in blusherIcons.GetComponentsInChildren<ToolIconButton>(true))
+        {
+            item.Unlock();
+        }
+
+        foreach (var item in facePaintIcons.GetComponentsInChildren<ToolIconButton>(true))
         {
             item.Unlock();
         }
@@ -1229,13 +1233,15 @@ public class MakeUpUi : CommonUIManager
             {
                 if (targetTrans != null)
                 {
-                    DestroyImmediate(targetTrans);
+                    DestroyImmediate(targetTrans.gameObject);
                     targetTrans = null;
                 }
 
                 // Clones the whole character so strokes in close-up land on the copy's painters,
-                // not on the main character. The original is hidden while the clone is shown.
+                // which start from the character's canvases and hand them back on close. The
+                // original is hidden while the clone is shown.
                 targetTrans = Instantiate(MakeUpController.Instance.view.girlTrans);
+                CopyCanvases(MakeUpController.Instance.view.girlTrans, targetTrans);
 
                 // Finding by absolute path depends on this exact scene hierarchy; a renamed or
                 // moved node makes Find return null.
@@ -1274,6 +1280,15 @@ public class MakeUpUi : CommonUIManager
                     cb();
                 }
             });
+    }
+
+    void CopyCanvases(Transform from, Transform to)
+    {
+        foreach (var painter in to.GetComponentsInChildren<RenderTexturePainter>(true))
+        {
+            painter.Init();
+            Graphics.Blit(from.Find(painter.name).GetComponent<RenderTexturePainter>().renderTexture, painter.renderTexture);
+        }
     }
 
     public void SelectSpecialChangeMeum(GameObject bar)
@@ -1426,6 +1441,7 @@ public class MakeUpUi : CommonUIManager
 
                 if (targetTrans != null)
                 {
+                    CopyCanvases(targetTrans, MakeUpController.Instance.view.girlTrans);
                     DestroyImmediate(targetTrans.gameObject);
                     targetTrans = null;
                 }

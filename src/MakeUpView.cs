@@ -323,18 +323,12 @@ public class MakeUpView : CommonViewManager
 	}
 	
 	/// <summary>
-	/// The previous saved texture is destroyed before it is replaced. The field then points at the
-	/// painter's canvas texture when one exists. If the painter has no canvas material or texture,
-	/// the field keeps the placeholder created here instead of null.
+	/// The previous saved texture stays alive as the painter's source, the base a reset restores.
+	/// The field then points at the painter's canvas texture when one exists. If the painter has no
+	/// canvas material or texture, the field keeps the placeholder created here instead of null.
 	/// </summary>
 	private void InitSaveData(ref Texture saveTex, ref RenderTexturePainter rtp)
 	{
-		if (saveTex != null)
-		{
-			Destroy(saveTex);
-			saveTex = null;
-		}
-
 		saveTex = new Texture2D(1, 1);
 		// Show the source image first, so that Init starts the canvas from the restored texture.
 		rtp.isShowSource = true;

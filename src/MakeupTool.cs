@@ -48,18 +48,20 @@ public class MakeupTool : BaseTool
         m_OnToolEnd.Invoke();
     }
 
-    // The chosen texture becomes what the painter's strokes copy.
+    // The chosen texture is what the stroke copies; the painter keeps its own source, the base a reset restores.
     private static void Paint(RenderTexturePainter painter, Texture2D tex, Vector3 screenPos)
     {
         if (!painter)
         {
             return;
         }
+        Texture own = painter.sourceTexture;
         if (tex)
         {
             painter.sourceTexture = tex;
         }
         painter.Drawing(screenPos);
+        painter.sourceTexture = own;
     }
 
     /// <summary>

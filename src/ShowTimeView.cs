@@ -98,6 +98,8 @@ public class ShowTimeView : CommonViewManager
             girlTrans.Find("lipstickDiy1").GetComponent<RenderTexturePainter>().sourceTexture = MainRole.Instance.lipstickDiy1Tex;
         if (MainRole.Instance.lipstickDiy2Tex != null)
             girlTrans.Find("lipstickDiy2").GetComponent<RenderTexturePainter>().sourceTexture = MainRole.Instance.lipstickDiy2Tex;
+        if (MainRole.Instance.lipstickDiy3Tex != null)
+            girlTrans.Find("lipstickDiy3").GetComponent<RenderTexturePainter>().sourceTexture = MainRole.Instance.lipstickDiy3Tex;
     }
 
     private void PreLoadCloth()

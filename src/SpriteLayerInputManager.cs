@@ -1,4 +1,4 @@
-// Turns a tap on a world-space sprite into an OnClick(TouchEvent) message to this page's object, with the tapped object.
+// Turns a tap on a world-space sprite into an OnClick(TouchEvent) message to this page's object, with the tapped object; a tap on the UI above it is not one.
 using UnityEngine;
 
 public class SpriteLayerInputManager : MonoBehaviour
@@ -31,7 +31,7 @@ public class SpriteLayerInputManager : MonoBehaviour
     private GameObject PointerObject()
     {
         Camera cam = Camera.main;
-        if (cam == null)
+        if (cam == null || InputUtil.CheckMouseOnUI())
         {
             return null;
         }

@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine's API (UnityEngine.GameObject, SendMessageOptions): components, activation, tags, Find, messages.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -145,7 +147,17 @@ namespace UnityEngine
             HostLoop.s_creating = true;
             try
             {
-                var c = (Component)Activator.CreateInstance(type, true);
+                // A script with no parameterless constructor is made without running one of its own.
+                Type b = type;
+                while (Ctor(b) == null)
+                {
+                    b = b.BaseType;
+                }
+                var c = (Component)(b == type ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type));
+                if (b != type)
+                {
+                    Ctor(b).Invoke(c, null);
+                }
                 Cloner.FillSerialized(c);
                 return c;
             }
@@ -153,6 +165,11 @@ namespace UnityEngine
             {
                 HostLoop.s_creating = false;
             }
+        }
+
+        private static ConstructorInfo Ctor(Type type)
+        {
+            return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
         }
 
         internal void Attach(Component c)
