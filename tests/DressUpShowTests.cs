@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -20,7 +19,6 @@ public class DressUpShowTests : GameTest
     public DressUpShowTests()
     {
         Screen.SetResolution(64, 48, false);
-        NewRole();
         foreach (string p in new[] { "p1", "p2", "p3", "p4" })
         {
             foreach (var rtp in Content.Character(p).GetComponentsInChildren<RenderTexturePainter>())
@@ -37,18 +35,6 @@ public class DressUpShowTests : GameTest
         Content.Build<IapPopUp>(Content.Prefab("IapPopUp"));
         Png("cloth/cloth_1", "jeans/jeans_1", "shoes/shoes_1");
         SceneManager.sceneLoaded += (s, m) => Build(s.name);
-    }
-
-    public override void Dispose()
-    {
-        GameManager.Instance.canClick = true;
-        NewRole();
-        base.Dispose();
-    }
-
-    static void NewRole()
-    {
-        typeof(MainRole).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 
     static void Seed()

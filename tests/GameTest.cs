@@ -32,6 +32,10 @@ public abstract class GameTest : IDisposable
             .GetField("m_listeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         listeners.Clear();
         Loading.current = null;
+        foreach (var type in new[] { typeof(MainRole), typeof(GameManager) })
+        {
+            type.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
         PluginManager.netAvailable = true;
     }
 

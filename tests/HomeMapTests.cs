@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Fun.ADSDK;
 using UnityEngine;
 using UnityEngine.Events;
@@ -15,8 +14,6 @@ using Object = UnityEngine.Object;
 public class HomeMapTests : GameTest
 {
     const string AdShown = "[black] PluginManager: ad 2722 requested; no ad is shown.";
-    static readonly FieldInfo Role = typeof(MainRole).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static);
-    readonly object role = Role.GetValue(null);
     readonly List<string> logs = new List<string>();
     readonly UIToolIconButton.LockType[] locks = new UIToolIconButton.LockType[4];
     readonly ResManager.Asset bg = new ResManager.Asset("home/bg.png", ResManager.AssetType.Texture2D);
@@ -26,7 +23,6 @@ public class HomeMapTests : GameTest
 
     public HomeMapTests()
     {
-        Role.SetValue(null, null);
         Application.logMessageReceived += OnLogged;
         SceneManager.sceneLoaded += (s, m) => BuildScene(s.name);
         Build<ConfirmPopUpController>(Prefab("ConfirmPopUp"));
@@ -39,7 +35,6 @@ public class HomeMapTests : GameTest
     public override void Dispose()
     {
         Application.logMessageReceived -= OnLogged;
-        Role.SetValue(null, role);
         base.Dispose();
     }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -20,7 +19,6 @@ public class MakeUpTests : GameTest
 
     public MakeUpTests()
     {
-        FreshRole();
         foreach (string p in new[] { "p1", "p2", "p3", "p4" })
         {
             Content.Character(p);
@@ -40,15 +38,8 @@ public class MakeUpTests : GameTest
     public override void Dispose()
     {
         Application.logMessageReceived -= OnLog;
-        FreshRole();
-        GameManager.Instance.canClick = true;
         base.Dispose();
         Assert.Empty(errors);
-    }
-
-    static void FreshRole()
-    {
-        typeof(MainRole).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 
     // The MakeUp scene's content: the page object with its UI and view as the inspector fills them, and the paths they find.

@@ -120,7 +120,6 @@ public class PhotoAndUiTests : GameTest
     {
         Application.SetPlatform(RuntimePlatform.Android);
         Screen.SetResolution(64, 48, false);
-        GameManager.Instance.canClick = true;
         var canvas = MakeCanvas();
         var hud = Add(canvas.transform, "Hud");
         Add(canvas.transform, "Off").SetActive(false);

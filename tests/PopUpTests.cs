@@ -14,7 +14,6 @@ public class PopUpTests : GameTest
     Transform canvas;
     readonly List<string> sent = new List<string>();
     readonly List<string> logs = new List<string>();
-    readonly List<RankInfo> ranks = MainRole.Instance.rankInfoList;
 
     public PopUpTests()
     {
@@ -49,8 +48,6 @@ public class PopUpTests : GameTest
     public override void Dispose()
     {
         Application.logMessageReceived -= OnLogged;
-        MainRole.Instance.rankInfoList = ranks;
-        GameManager.Instance.canClick = true;
         base.Dispose();
     }
 
