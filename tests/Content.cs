@@ -1,6 +1,10 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 // The scene and prefab content the game expects but that is not written: built in code for a test.
 public static class Content
@@ -77,6 +81,30 @@ public static class Content
                 : typeof(Transform).IsAssignableFrom(f.FieldType) ? child : (object)child.gameObject.AddComponent(f.FieldType));
         }
         return c;
+    }
+
+    public static string SceneName
+    {
+        get { return SceneManager.GetActiveScene().name; }
+    }
+
+    public static T Ui<T>(string name, Transform parent) where T : Component
+    {
+        return Ui(name, parent).gameObject.AddComponent<T>();
+    }
+
+    // A button on c that calls a, as the prefab's inspector binds it.
+    public static void Wire(Component c, UnityAction a)
+    {
+        c.gameObject.AddComponent<Button>().onClick.AddListener(a);
+    }
+
+    // A blank PNG of the given size under the streaming assets, where the pages load their art.
+    public static void Png(string path, int w = 16, int h = 16)
+    {
+        string file = System.IO.Path.Combine(Application.streamingAssetsPath, path);
+        Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
+        File.WriteAllBytes(file, new Texture2D(w, h).EncodeToPNG());
     }
 
     public static void Click(Component c)

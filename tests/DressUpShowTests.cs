@@ -51,9 +51,7 @@ public class DressUpShowTests : GameTest
     {
         foreach (var url in Urls(names))
         {
-            var file = Path.Combine(Application.streamingAssetsPath, url);
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllBytes(file, new Texture2D(2, 2).EncodeToPNG());
+            Content.Png(url, 2, 2);
         }
     }
 

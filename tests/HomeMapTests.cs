@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Fun.ADSDK;
 using UnityEngine;
@@ -9,6 +8,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Content;
 using Object = UnityEngine.Object;
 
 public class HomeMapTests : GameTest
@@ -43,37 +43,6 @@ public class HomeMapTests : GameTest
         logs.Add((GameObject.Find("NewBlockLayer") ? "[black] " : "") + condition);
     }
 
-    static string Scene
-    {
-        get { return SceneManager.GetActiveScene().name; }
-    }
-
-    static RectTransform Ui(string name, Transform parent = null)
-    {
-        var t = (RectTransform)new GameObject(name, typeof(RectTransform)).transform;
-        t.SetParent(parent, false);
-        return t;
-    }
-
-    static RectTransform Prefab(string path)
-    {
-        var t = Ui(path);
-        Resources.Register(path, t.gameObject);
-        return t;
-    }
-
-    // T on root, each public UI field a child of that name, as the prefab's inspector would have it.
-    static T Build<T>(Transform root) where T : Component
-    {
-        var c = root.gameObject.AddComponent<T>();
-        foreach (var f in typeof(T).GetFields().Where(f => !f.IsStatic && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
-        {
-            var child = Ui(f.Name, root);
-            f.SetValue(c, f.FieldType == typeof(GameObject) ? child.gameObject : typeof(Transform).IsAssignableFrom(f.FieldType) ? child : (object)child.gameObject.AddComponent(f.FieldType));
-        }
-        return c;
-    }
-
     static Transform Sprite(string name, Transform parent, float x = 0, float y = 0, int order = 0)
     {
         var t = new GameObject(name).transform;
@@ -81,16 +50,6 @@ public class HomeMapTests : GameTest
         t.localPosition = new Vector3(x, y, 0);
         t.gameObject.AddComponent<SpriteRenderer>().sortingOrder = order;
         return t;
-    }
-
-    static void Wire(Component c, UnityAction a)
-    {
-        c.gameObject.AddComponent<Button>().onClick.AddListener(a);
-    }
-
-    static void Click(Component c)
-    {
-        ExecuteEvents.Execute(c.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
     }
 
     static void Tap(Transform t)
@@ -133,7 +92,7 @@ public class HomeMapTests : GameTest
 
     static void Arrive(string scene)
     {
-        Assert.True(HostLoop.RunUntil(() => Scene == scene && Loading.current == null, 10f));
+        Assert.True(HostLoop.RunUntil(() => SceneName == scene && Loading.current == null, 10f));
     }
 
     string Front(Transform ring)
@@ -226,8 +185,7 @@ public class HomeMapTests : GameTest
     [Fact]
     public void Home_preloads_plays_its_music_and_seeds_the_board_behind_the_Loading_then_turns_the_carousel_and_releases_all_on_leaving()
     {
-        Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath, "home"));
-        File.WriteAllBytes(Path.Combine(Application.streamingAssetsPath, "home/bg.png"), new Texture2D(4, 2).EncodeToPNG());
+        Png("home/bg.png", 4, 2);
         Object.Instantiate(Resources.Load<Loading>("Loading")).nextScene = "HomePage";
         Assert.True(HostLoop.RunUntil(() => MainRole.Instance.rankInfoList != null));
         Assert.Equal(4, bg.texture.width);
@@ -343,7 +301,7 @@ public class HomeMapTests : GameTest
         Assert.Equal("Map", Loading.current.nextScene);
         Assert.True(play.Find("ps").GetComponent<ParticleSystem>().isPlaying);
         HostLoop.Run(1.3f);
-        Assert.Equal("HomePage", Scene);
+        Assert.Equal("HomePage", SceneName);
         Arrive("Map");
 
         Go("HomePage");
@@ -353,7 +311,7 @@ public class HomeMapTests : GameTest
         HostLoop.Run(0.6f);
         Assert.Null(Loading.current);
         home.viewController.OnPlayClick(play.gameObject);
-        Assert.True(HostLoop.RunUntil(() => Scene == "Map", 3f));
+        Assert.True(HostLoop.RunUntil(() => SceneName == "Map", 3f));
     }
 
     [Fact]
@@ -438,7 +396,7 @@ public class HomeMapTests : GameTest
         HostLoop.Run(0.9f);
         name.txt.text = "Ann";
         name.OnYesClick();
-        Assert.True(HostLoop.RunUntil(() => Scene == "MakeUp", 5f));
+        Assert.True(HostLoop.RunUntil(() => SceneName == "MakeUp", 5f));
         Assert.Equal("Ann", look.rankInfoList[29].name);
         Assert.Equal("|0|True|BBL1002/MakeUp/DIYshadow4/11.png", look.top + "|" + look.hairIndex + "|" + (look.lipstickTex == null) + "|" + look.diyShadow);
     }

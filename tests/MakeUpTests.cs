@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Content;
 using Object = UnityEngine.Object;
 
 public class MakeUpTests : GameTest
@@ -86,13 +87,6 @@ public class MakeUpTests : GameTest
     static List<GameObject> Objs(Transform parent, string name, int n)
     {
         return Enumerable.Range(0, n).Select(i => Content.Ui(name + i, parent).gameObject).ToList();
-    }
-
-    static void Png(string path, int w = 16, int h = 16)
-    {
-        string file = Path.Combine(Application.streamingAssetsPath, path);
-        Directory.CreateDirectory(Path.GetDirectoryName(file));
-        File.WriteAllBytes(file, new Texture2D(w, h).EncodeToPNG());
     }
 
     void Enter()

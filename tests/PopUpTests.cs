@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Content;
 using Object = UnityEngine.Object;
 
 public class PopUpTests : GameTest
@@ -17,7 +18,7 @@ public class PopUpTests : GameTest
 
     public PopUpTests()
     {
-        canvas = NewCanvas();
+        canvas = Canvas();
         Application.logMessageReceived += OnLogged;
     }
 
@@ -49,59 +50,6 @@ public class PopUpTests : GameTest
     {
         Application.logMessageReceived -= OnLogged;
         base.Dispose();
-    }
-
-    static Transform NewCanvas()
-    {
-        var go = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
-        go.tag = "Canvas";
-        return go.transform;
-    }
-
-    static string Scene
-    {
-        get { return SceneManager.GetActiveScene().name; }
-    }
-
-    static RectTransform Ui(string name, Transform parent = null)
-    {
-        var t = (RectTransform)new GameObject(name, typeof(RectTransform)).transform;
-        t.SetParent(parent, false);
-        return t;
-    }
-
-    static T Ui<T>(string name, Transform parent) where T : Component
-    {
-        return Ui(name, parent).gameObject.AddComponent<T>();
-    }
-
-    static RectTransform Prefab(string path)
-    {
-        var t = Ui(path);
-        Resources.Register(path, t.gameObject);
-        return t;
-    }
-
-    // Adds T to root and gives each public UI field a child of that name, as the prefab's inspector would.
-    static T Build<T>(Transform root) where T : Component
-    {
-        var c = root.gameObject.AddComponent<T>();
-        foreach (var f in typeof(T).GetFields().Where(f => !f.IsStatic && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
-        {
-            var child = Ui(f.Name, root);
-            f.SetValue(c, f.FieldType == typeof(GameObject) ? child.gameObject : typeof(Transform).IsAssignableFrom(f.FieldType) ? child : (object)child.gameObject.AddComponent(f.FieldType));
-        }
-        return c;
-    }
-
-    static void Click(Component c)
-    {
-        ExecuteEvents.Execute(c.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-    }
-
-    static void Wire(Component c, UnityAction a)
-    {
-        c.gameObject.AddComponent<Button>().onClick.AddListener(a);
     }
 
     void Listen(params string[] names)
@@ -156,7 +104,7 @@ public class PopUpTests : GameTest
         Assert.Equal(0f, AudioListener.volume);
 
         Restart();
-        canvas = NewCanvas();
+        canvas = Canvas();
         Assert.True(Home().btnSound.GetComponent<Toggle>().isOn);
         var map = Map();
         Assert.True(map.btnMusicOff.gameObject.activeSelf);
@@ -166,7 +114,7 @@ public class PopUpTests : GameTest
         Assert.True(map.btnMusic.gameObject.activeSelf);
 
         Restart();
-        canvas = NewCanvas();
+        canvas = Canvas();
         Assert.False(Home().btnSound.GetComponent<Toggle>().isOn);
         Assert.Equal(1, PlayerPrefs.GetInt("audio"));
     }
@@ -242,7 +190,7 @@ public class PopUpTests : GameTest
 
         Click(map.btnHome);
         Shown<BackMapAlertPopController>().OnClickYES();
-        Assert.True(HostLoop.RunUntil(() => Scene == "HomePage", 5f));
+        Assert.True(HostLoop.RunUntil(() => SceneName == "HomePage", 5f));
         Assert.Equal(1, PlayerPrefs.GetInt("candyAd"));
     }
 
@@ -261,7 +209,7 @@ public class PopUpTests : GameTest
         Assert.Equal(new[] { "MAP_WINDOW_CLOSE" }, sent);
         Assert.Equal(1, PlayerPrefs.GetInt("SelectMap"));
         Assert.False(UnlockManager.instance.GetRateused());
-        Assert.True(HostLoop.RunUntil(() => Scene == "HomePage", 5f));
+        Assert.True(HostLoop.RunUntil(() => SceneName == "HomePage", 5f));
     }
 
     [Fact]
@@ -302,7 +250,7 @@ public class PopUpTests : GameTest
         Assert.False(alert.Word2.activeSelf);
         Assert.Equal(new[] { "CAMERA_START" }, sent);
         alert.OnClickYES();
-        Assert.True(HostLoop.RunUntil(() => Scene == "Map", 5f));
+        Assert.True(HostLoop.RunUntil(() => SceneName == "Map", 5f));
     }
 
     [Fact]
@@ -398,7 +346,7 @@ public class PopUpTests : GameTest
         HostLoop.Run(2f);
         Assert.Equal(Vector3.zero, pop.container.localScale);
         Assert.Contains("Loading: no nextScene to load.", logs);
-        Assert.Equal("Launch", Scene);
+        Assert.Equal("Launch", SceneName);
     }
 
     [Fact]
