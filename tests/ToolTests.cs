@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using DG.Tweening;
 using UnityEngine;
@@ -230,10 +229,10 @@ public class ToolTests : GameTest
     public void Foam_tool_tapped_and_dragged_adds_foam_the_shower_washes_away()
     {
         var ui = Ui();
-        var hand = Content.Ui("hand", ui).gameObject.AddComponent<Image>();
+        var hand = Content.Ui<Image>("hand", ui);
         hand.gameObject.SetActive(false);
         var box = At(0, 0, "foams");
-        var soap = Content.Ui("soap", ui).gameObject.AddComponent<FoamTool>();
+        var soap = Content.Ui<FoamTool>("soap", ui);
         soap.checkData = Grid(20, 0, 0.5f, 1);
         soap.hand = hand;
         soap.foamPrefab = At(0, 0, "foam");
@@ -499,8 +498,7 @@ public class ToolTests : GameTest
     [Fact]
     public void View_loads_streaming_textures_swaps_slots_missing_file_gives_null()
     {
-        Directory.CreateDirectory(Application.streamingAssetsPath + "/BBL1002");
-        File.WriteAllBytes(Application.streamingAssetsPath + "/BBL1002/a.png", new Texture2D(8, 4).EncodeToPNG());
+        Content.Png("BBL1002/a.png", 8, 4);
         var view = Add<CommonViewManager>(0, 0, "view");
         var sr = Add<SpriteRenderer>(0, 0, "sr");
         var arm = Add<Bones2D.Armature>(0, 0, "arm");
