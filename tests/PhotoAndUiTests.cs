@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Content;
 using Object = UnityEngine.Object;
 
 public class PhotoAndUiTests : GameTest
@@ -90,22 +91,9 @@ public class PhotoAndUiTests : GameTest
         return root;
     }
 
-    static GameObject MakeCanvas()
-    {
-        var canvas = new GameObject("Canvas");
-        canvas.tag = "Canvas";
-        canvas.AddComponent<Canvas>();
-        return canvas;
-    }
-
     static void Press(Transform t, string path = null)
     {
         ExecuteEvents.Execute((path == null ? t : t.Find(path)).gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
-    }
-
-    static void Click(Component c)
-    {
-        ExecuteEvents.Execute(c.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
     }
 
     void Shared(string target, string text, string path)
@@ -120,7 +108,7 @@ public class PhotoAndUiTests : GameTest
     {
         Application.SetPlatform(RuntimePlatform.Android);
         Screen.SetResolution(64, 48, false);
-        var canvas = MakeCanvas();
+        var canvas = Canvas().gameObject;
         var hud = Add(canvas.transform, "Hud");
         Add(canvas.transform, "Off").SetActive(false);
         var root = Prefab("TakePhoto");
@@ -158,7 +146,7 @@ public class PhotoAndUiTests : GameTest
         Shared("Email", "My Mad Teacher School Classroom Play / What a crazy school day!", file);
         Press(photo, "PopUp/android/Save");
         Assert.Equal("Photo saved in album.", PluginManager.Instance.internalSDk.LastAlert);
-        var saved = Directory.GetFiles(Path.Combine(Application.persistentDataPath, "My Mad Teacher School Classroom Play"));
+        var saved = Directory.GetFiles(System.IO.Path.Combine(Application.persistentDataPath, "My Mad Teacher School Classroom Play"));
         Assert.Equal(jpg, File.ReadAllBytes(Assert.Single(saved)));
 
         Press(photo, "PopUp/Close");
@@ -174,7 +162,7 @@ public class PhotoAndUiTests : GameTest
     {
         Application.SetPlatform(RuntimePlatform.Android);
         Screen.SetResolution(64, 48, false);
-        var canvas = MakeCanvas().GetComponent<Canvas>();
+        var canvas = Canvas().gameObject.GetComponent<Canvas>();
         var go = Add(canvas.transform, "PhotoPopUp");
         var pop = go.AddComponent<PhotoPopUp>();
         pop.mask = Add(go.transform, "Mask", typeof(Image)).GetComponent<Image>();
@@ -196,7 +184,7 @@ public class PhotoAndUiTests : GameTest
 
         pop.OnClickDown();
         Assert.Equal("Saved succesfully.", PluginManager.Instance.internalSDk.LastAlert);
-        Assert.Single(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Summer Beach Adventure")));
+        Assert.Single(Directory.GetFiles(System.IO.Path.Combine(Application.persistentDataPath, "Summer Beach Adventure")));
         pop.OnClickFB();
         Shared("Facebook", "", file);
         pop.OnClickTwitter();
@@ -378,7 +366,7 @@ public class PhotoAndUiTests : GameTest
         Assert.Equal(Vector3.one, icon.transform.localScale);
         Input.SetTouches();
         new GameObject("EventSystem").AddComponent<EventSystem>();
-        Add(MakeCanvas().transform, "Panel", typeof(Image)).transform.localPosition = new Vector3(540, 960, 0);
+        Add(Canvas().gameObject.transform, "Panel", typeof(Image)).transform.localPosition = new Vector3(540, 960, 0);
         Tap(0.1f);
         Assert.Equal(Vector3.one, icon.transform.localScale);
     }

@@ -81,11 +81,6 @@ public class ShopTests : GameTest
         return pop;
     }
 
-    static void Tap(Component c)
-    {
-        ExecuteEvents.Execute(c.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
-    }
-
     static Button Btn(IapPopUp pop, string handler)
     {
         return pop.container.Find(handler).GetComponent<Button>();
@@ -150,7 +145,7 @@ public class ShopTests : GameTest
         Assert.True(pop.enabled);
         Assert.Equal(Vector3.one, pop.btnCaracter.transform.localScale);
         Assert.Equal(new[] { "EVENT_POPUP" }, events);
-        Tap(pop.btnClose);
+        Content.Click(pop.btnClose);
         HostLoop.Run(2f);
         Assert.True(pop == null);
         Assert.Equal("MAP_WINDOW_CLOSE", events.Last());
@@ -174,12 +169,12 @@ public class ShopTests : GameTest
             log.Clear();
             events.Clear();
             PluginManager.netAvailable = false;
-            Tap(button);
+            Content.Click(button);
             Assert.Equal("Network is NOT available.", PluginManager.Instance.internalSDk.LastAlert);
             Assert.DoesNotContain(log, l => l.Contains("purchase "));
             PluginManager.netAvailable = true;
             blocked = false;
-            Tap(button);
+            Content.Click(button);
             Assert.Contains(log, l => l.Contains("purchase " + id + " ("));
             Assert.True(blocked);
             HostLoop.Run(1f);
@@ -189,7 +184,7 @@ public class ShopTests : GameTest
             Assert.Equal(unlocked, string.Join(" ", events));
             Assert.Equal(flags, Flags());
             log.Clear();
-            Tap(button);
+            Content.Click(button);
             Assert.StartsWith("You've already purchased", PluginManager.Instance.internalSDk.LastAlert);
             Assert.DoesNotContain(log, l => l.Contains("purchase "));
         }
@@ -215,7 +210,7 @@ public class ShopTests : GameTest
     {
         Ui<CommonUIManager>().OnClickShop();
         var pop = Shown();
-        Tap(pop.btnRestore);
+        Content.Click(pop.btnRestore);
         Assert.Contains(log, l => l.Contains("restore requested"));
         Assert.Equal("0000-", Flags());
         PluginManager.Instance.ReportRestore(UnlockManager.all_makeup, "other.game.item", UnlockManager.no_ads);
@@ -233,10 +228,10 @@ public class ShopTests : GameTest
         icon.onClickEvent.AddListener(() => clicks++);
         var card = Trigger(UiIcon("p2", UIToolIconButton.LockType.Iap, IapPopUp.IapShopType.Full_Caracters));
         HostLoop.Frame();
-        Tap(card);
+        Content.Click(card);
         Assert.Equal(IapPopUp.IapShopType.Full_Caracters, Shown().shopType);
         Assert.NotNull(icon.transform.Find("lockImg").GetComponent<Image>());
-        Tap(icon);
+        Content.Click(icon);
         Assert.Equal(0, clicks);
         var shop = Shown();
         Assert.Equal("IapPopUp(Clone)", shop.name);
@@ -246,7 +241,7 @@ public class ShopTests : GameTest
         icon.Unlock();
         HostLoop.Frame();
         Assert.Null(icon.transform.Find("lockImg"));
-        Tap(icon);
+        Content.Click(icon);
         Assert.Equal(1, clicks);
         Restart();
         Setup();
@@ -265,26 +260,26 @@ public class ShopTests : GameTest
         Trigger(icon);
         HostLoop.Frame();
         Assert.NotNull(icon.transform.Find("lockImg").GetComponent<SpriteRenderer>());
-        Tap(icon);
+        Content.Click(icon);
         var mini = Shown();
         Assert.Equal("MiniIapPopup(Clone)", mini.name);
 
         var pm = PluginManager.Instance;
-        Tap(Btn(mini, "OnClickVideo"));
+        Content.Click(Btn(mini, "OnClickVideo"));
         pm.ReportReward("eye3", 1, false);
         HostLoop.Run(1f);
         Assert.NotNull(icon.transform.Find("lockImg"));
         Assert.False(PlayerPrefs.HasKey("eye3"));
 
         pm.rewardedVideoReady = true;
-        Tap(Btn(mini, "OnClickVideo"));
+        Content.Click(Btn(mini, "OnClickVideo"));
         pm.ReportReward("eye3", 1, false);
         HostLoop.Run(1f);
         Assert.True(mini == null);
         Assert.Null(icon.transform.Find("lockImg"));
         Assert.InRange(DateTime.Now.Ticks - long.Parse(PlayerPrefs.GetString("eye3")), 0, TimeSpan.TicksPerMinute);
         Assert.NotNull(other.transform.Find("lockImg"));
-        Tap(icon);
+        Content.Click(icon);
         Assert.Equal(1, clicks);
     }
 
@@ -293,7 +288,7 @@ public class ShopTests : GameTest
     {
         var icon = ToolIcon("bag2", ToolIconButton.LockType.FullScreen);
         HostLoop.Frame();
-        Tap(icon);
+        Content.Click(icon);
         Assert.Contains(log, l => l.Contains("ad 2722 requested"));
         PluginManager.Instance.ReportAdShownAndClosed(AdType.AdTypeBannerAds);
         HostLoop.Frame();
