@@ -7,7 +7,7 @@ public class BlockLayer : MonoBehaviour {
 	{
 
 	}
-	void Awake () 
+	void Start () 
 	{
 		m_instance = this;
 	}

@@ -434,6 +434,7 @@ public class MapView : CommonViewManager
 		MainRole.Instance.diylipstickIndex = 0;
 		MainRole.Instance.lipstickDiy1Tex = null;
 		MainRole.Instance.lipstickDiy2Tex = null;
+		MainRole.Instance.lipstickDiy3Tex = null;
 		MainRole.Instance.diyShadowIndex = 0;
 		MainRole.Instance.diyShadow = "BBL1002/MakeUp/DIYshadow4/11.png";
 		MainRole.Instance.diylipstick = "BBL1002/MakeUp/DIYlipstick/6.png";

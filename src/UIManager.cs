@@ -32,8 +32,8 @@ public class UIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// An existing UIButtonDown is reused; an action it already holds is not added again, so it
-	/// still runs once per press.
+	/// An existing UIButtonDown is reused, so each call adds one more listener to it. Calling this
+	/// twice with the same action makes that action run twice.
 	/// </summary>
 	protected void AddButtonClick(Transform trans, Action e, string soundPath = "", bool needUITouchScale = true)
 	{

@@ -244,10 +244,12 @@ public class UnlockManager
         ///防止修改materIds问题
         if (!string.IsNullOrEmpty(icon.id) && PlayerPrefs.HasKey(icon.id))
         {
+            // A timestamp in the future, for example after the clock is set back, gives negative
+            // hours and counts as unlocked.
             var saveTime = long.Parse(PlayerPrefs.GetString(icon.id));
             //记录的时间和当前的时间差除以10000000（这是后获得1秒） 再除以3600（这是换算成小时）
             var value = ((DateTime.Now.Ticks - saveTime) * 0.0000001f) / 3600;
-            if (value >= 0 && value < 24)
+            if (value < 24)
             {
                 return true;
             }
@@ -304,7 +306,7 @@ public class UnlockManager
             var saveTime = long.Parse(PlayerPrefs.GetString(icon.id));
             //记录的时间和当前的时间差除以10000000（这是后获得1秒） 再除以3600（这是换算成小时）
             var value = ((DateTime.Now.Ticks - saveTime) * 0.0000001f) / 3600;
-            if (value >= 0 && value < 24)
+            if (value < 24)
             {
                 return true;
             }

@@ -383,6 +383,7 @@ public class HomeMapTests : GameTest
         look.top = "BBL1002/DressUp/cloth/cloth_1.png";
         look.hairIndex = 3;
         look.lipstickTex = new Texture2D(1, 1);
+        look.lipstickDiy3Tex = new Texture2D(1, 1);
         look.diyShadow = "BBL1002/MakeUp/DIYshadow4/2.png";
         HostLoop.Run(4.5f);
         Swipe(-100);
@@ -398,7 +399,7 @@ public class HomeMapTests : GameTest
         name.OnYesClick();
         Assert.True(HostLoop.RunUntil(() => SceneName == "MakeUp", 5f));
         Assert.Equal("Ann", look.rankInfoList[29].name);
-        Assert.Equal("|0|True|BBL1002/MakeUp/DIYshadow4/11.png", look.top + "|" + look.hairIndex + "|" + (look.lipstickTex == null) + "|" + look.diyShadow);
+        Assert.Equal("|0|True|True|BBL1002/MakeUp/DIYshadow4/11.png", look.top + "|" + look.hairIndex + "|" + (look.lipstickTex == null) + "|" + (look.lipstickDiy3Tex == null) + "|" + look.diyShadow);
     }
 
     [Fact]

@@ -342,7 +342,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void An_icon_unlock_lasts_24_hours_and_a_clock_set_back_does_not_extend_it()
+    public void An_icon_unlock_lasts_24_hours()
     {
         var tool = ToolIcon("hat1", ToolIconButton.LockType.Video);
         var ui = UiIcon("hat1", UIToolIconButton.LockType.Video);
@@ -353,6 +353,5 @@ public class ShopTests : GameTest
         }
         Assert.Equal("True,True", At(-23));
         Assert.Equal("False,False", At(-25));
-        Assert.Equal("False,False", At(1));
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the publisher's native ads / in-app purchase / share / dialog SDK facade (PluginManager): it never shows an ad or takes a payment by itself.
 using System;
+using System.Collections;
 using System.IO;
 using Fun.ADSDK;
 using UnityEngine;
@@ -93,10 +94,17 @@ public class PluginManager : MonoBehaviour
         StoreRequest();
     }
 
+    // As a store does, the request ends on a later frame, still paying nothing.
     void StoreRequest()
     {
         isIap = true;
         OnStartIapEvent?.Invoke();
+        StartCoroutine(EndStoreRequest());
+    }
+
+    IEnumerator EndStoreRequest()
+    {
+        yield return null;
         isIap = false;
         OnEndIapEvent?.Invoke();
     }
