@@ -236,6 +236,12 @@ public class DressUpView : CommonViewManager {
         if (!string.IsNullOrEmpty(MainRole.Instance.handbag)) {
             LoadOrReplaceSpr(MainRole.Instance.handbag, girlTrans.Find("bag").GetComponent<SpriteRenderer>());
         }
+        if (!string.IsNullOrEmpty(MainRole.Instance.contact)) {
+            LoadOrReplaceTex(MainRole.Instance.contact, girlTrans.Find("puplis").GetComponent<SpriteRenderer>());
+        }
+        if (!string.IsNullOrEmpty(MainRole.Instance.diyShadow)) {
+            LoadOrReplaceSpr(MainRole.Instance.diyShadow, girlTrans.Find("eyeShadowDiy4").GetComponent<SpriteRenderer>());
+        }
     }
 
     /// <summary>

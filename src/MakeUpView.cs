@@ -320,6 +320,16 @@ public class MakeUpView : CommonViewManager
 		{
 			LoadOrReplaceSpr(MainRole.Instance.handbag, girlTrans.Find("bag").GetComponent<SpriteRenderer>());
 		}
+
+		if (!string.IsNullOrEmpty(MainRole.Instance.contact))
+		{
+			LoadOrReplaceTex(MainRole.Instance.contact, girlTrans.Find("puplis").GetComponent<SpriteRenderer>());
+		}
+
+		if (!string.IsNullOrEmpty(MainRole.Instance.diyShadow))
+		{
+			LoadOrReplaceSpr(MainRole.Instance.diyShadow, girlTrans.Find("eyeShadowDiy4").GetComponent<SpriteRenderer>());
+		}
 	}
 	
 	/// <summary>

@@ -77,6 +77,7 @@ public class RateUsPopUp : MonoBehaviour
                 {
                     OnClose();
                 }
+                Messenger.DispatchEvent("MAP_WINDOW_CLOSE");
             });
         }
     }

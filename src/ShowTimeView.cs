@@ -248,5 +248,11 @@ public class ShowTimeView : CommonViewManager
         {
             bagSr.transform.parent.Find("font").gameObject.SetActive(true);
         }
+
+        if (!string.IsNullOrEmpty(MainRole.Instance.contact))
+            LoadOrReplaceTex(MainRole.Instance.contact, girlTrans.Find("puplis").GetComponent<SpriteRenderer>());
+
+        if (!string.IsNullOrEmpty(MainRole.Instance.diyShadow))
+            LoadOrReplaceSpr(MainRole.Instance.diyShadow, girlTrans.Find("eyeShadowDiy4").GetComponent<SpriteRenderer>());
     }
 }

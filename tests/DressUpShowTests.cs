@@ -108,6 +108,7 @@ public class DressUpShowTests : GameTest
             c.view = Content.Build<MakeUpView>(Content.Path("/MakeUpView"));
             Content.Path("/MakeUpView/CaracterObj");
             c.ui = Content.Build<MakeUpUi>(Content.Ui("MakeUpUi", canvas));
+            Object.DestroyImmediate(c.ui.targetTrans.gameObject);
         }
         else if (scene == "DressUp")
         {
@@ -304,7 +305,7 @@ public class DressUpShowTests : GameTest
     }
 
     [Fact]
-    public void What_MakeUp_saved_is_what_DressUp_and_ShowTime_restore_with_the_default_outfit_filled_in()
+    public void What_MakeUp_saved_is_what_DressUp_ShowTime_and_MakeUp_again_restore_with_the_default_outfit_filled_in()
     {
         Png("headwear/headwear_3", "headwear/headwear_b_3", "earring/earring_4");
         Go("MakeUp");
@@ -315,6 +316,10 @@ public class DressUpShowTests : GameTest
         }
         makeUp.OnHeadWearClick(new GameObject("hw_3"));
         makeUp.OnEaringClick(new GameObject("er_4"));
+        string[] eyes = { "BBL1002/MakeUp/girl1_puplis/puplls_7.png", "BBL1002/MakeUp/DIYshadow4/2.png" };
+        Array.ForEach(eyes, e => Content.Png(e, 2, 2));
+        makeUp.OnEyeClick(new GameObject("eye_7"));
+        makeUp.OnDiyShadow4Click(new GameObject("shadow_2"));
         HostLoop.Frame();
         Messenger.DispatchEvent("MAKEUP_YES");
         Arrive("DressUp");
@@ -325,6 +330,7 @@ public class DressUpShowTests : GameTest
             Assert.Equal(Group(0), Groups(girl));
             Assert.Equal(Urls("cloth/cloth_1", "jeans/jeans_1", "shoes/shoes_1", "headwear/headwear_3", "earring/earring_4", "earring/earring_4"),
                 new[] { "dress1Obj/top", "dress1Obj/bottom", "shoes", "headWear", "earingLeft", "earingRight" }.Select(s => Worn(girl, s)));
+            Assert.Equal(eyes, new[] { "puplis", "eyeShadowDiy4" }.Select(s => Worn(girl, s)));
         }
         Restored(Girl("DressUpView"));
         var role = MainRole.Instance;
@@ -350,6 +356,9 @@ public class DressUpShowTests : GameTest
         Content.Click(ShowTimeController.Instance.ui.btn1);
         Arrive("DressUp");
         Restored(Girl("DressUpView"));
+        Content.Click(DressUpController.Instance.ui.btn1);
+        Arrive("MakeUp");
+        Assert.Equal(eyes, new[] { "puplis", "eyeShadowDiy4" }.Select(s => Worn(Girl("MakeUpView"), s)));
     }
 
     [Fact]

@@ -28,6 +28,7 @@ public class HomeMapTests : GameTest
         Build<ConfirmPopUpController>(Prefab("ConfirmPopUp"));
         Build<BackMapAlertPopController>(Prefab("BackMapAlertPop"));
         Build<NameController>(Prefab("NameModify"));
+        Build<RateUsPopUp>(Prefab("RateUsPopUp"));
         Build<IapPopUp>(Prefab("IapPopUp")).mask.rectTransform.sizeDelta = new Vector2(4000, 4000);
         Build<IapPopUp>(Prefab("MiniIapPopup"));
     }
@@ -403,7 +404,7 @@ public class HomeMapTests : GameTest
     }
 
     [Fact]
-    public void Map_windows_freeze_the_ring_until_closed_and_Home_confirmed_starts_the_Home_page()
+    public void Map_windows_and_the_rate_prompt_freeze_the_ring_until_closed_and_Home_confirmed_starts_the_Home_page()
     {
         Go("Map");
         var ui = map.ui;
@@ -423,6 +424,15 @@ public class HomeMapTests : GameTest
         HostLoop.Run(0.7f);
         Swipe(-100);
         Assert.Equal("p2", Front(map.view.transform));
+
+        ui.OnRateusClick();
+        HostLoop.Run(1.2f);
+        Swipe(-100);
+        Assert.Equal("p2", Front(map.view.transform));
+        Shown<RateUsPopUp>().OnClickClose2();
+        HostLoop.Run(0.7f);
+        Swipe(-100);
+        Assert.Equal("p3", Front(map.view.transform));
 
         Click(ui.btnHome);
         Shown<BackMapAlertPopController>().OnClickYES();
