@@ -1,10 +1,12 @@
-// The game's sound player: one-shot effects, looping sounds with an id, and the background music.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
+/// <summary>
+/// The game's sound player: one-shot effects, looping sounds with an id, and the background music.
+/// </summary>
 public class AudioManager : MonoBehaviour
 {
     private class Sound

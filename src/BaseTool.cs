@@ -1,10 +1,13 @@
-// Base of the UGUI drag tools: routes the UGUIDrag on its object to the OnDragTool* methods and plays the tool sounds.
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
+/// <summary>
+/// Base of the UGUI drag tools: routes the UGUIDrag on its object to the OnDragTool* methods and
+/// plays the tool sounds.
+/// </summary>
 public abstract class BaseTool : MonoBehaviour, IPointerClickHandler
 {
     /// <summary>

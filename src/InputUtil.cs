@@ -1,6 +1,8 @@
-// Input helpers of the game.
 using UnityEngine.EventSystems;
 
+/// <summary>
+/// Input helpers of the game.
+/// </summary>
 public static class InputUtil
 {
     /// <summary>

@@ -1,9 +1,12 @@
-// The loading screen every scene change instantiates (Resources "Loading" / "Loading2"): it loads nextScene.
 using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
+/// <summary>
+/// The loading screen every scene change instantiates (Resources "Loading" / "Loading2"): it loads
+/// nextScene.
+/// </summary>
 public class Loading : MonoBehaviour
 {
     /// <summary>

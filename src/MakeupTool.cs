@@ -1,8 +1,11 @@
-// The makeup brush of the makeup page: dragging it paints sourceTex into painterCanvas (and sourceTex2 into painterCanvas2).
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
+/// <summary>
+/// The makeup brush of the makeup page: dragging it paints sourceTex into painterCanvas (and
+/// sourceTex2 into painterCanvas2).
+/// </summary>
 public class MakeupTool : BaseTool
 {
     [Header("Makeup Tool")]

@@ -1,7 +1,9 @@
-// The game's string-keyed event bus: pop-ups, unlocks and page flow talk through it.
 using System;
 using System.Collections.Generic;
 
+/// <summary>
+/// The game's string-keyed event bus: pop-ups, unlocks and page flow talk through it.
+/// </summary>
 public static class Messenger
 {
     private static readonly Dictionary<string, Action> m_listeners = new Dictionary<string, Action>();

@@ -1,9 +1,12 @@
-// A full-screen colour layer that covers the game and blocks its input while an interstitial is shown.
 using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// A full-screen colour layer that covers the game and blocks its input while an interstitial is
+/// shown.
+/// </summary>
 public class NewBlockLayer : MonoBehaviour
 {
     private static NewBlockLayer m_instance;

@@ -1,6 +1,9 @@
-// A particle effect that sorts with the sprites: Play shows it and starts the particle systems under it.
 using UnityEngine;
 
+/// <summary>
+/// A particle effect that sorts with the sprites: Play shows it and starts the particle systems
+/// under it.
+/// </summary>
 public class Particle2DSystem : MonoBehaviour
 {
     public void Play()

@@ -1,6 +1,8 @@
-// Small helpers on RectTransform used by the page views.
 using UnityEngine;
 
+/// <summary>
+/// Small helpers on RectTransform used by the page views.
+/// </summary>
 public static class RectTransformExtensions
 {
     public static void SetAnchoredPosY(this RectTransform rectTransform, float y)

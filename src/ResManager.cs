@@ -1,9 +1,12 @@
-// Loads the game's art from streaming assets and keeps it until the page that asked for it goes away.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Loads the game's art from streaming assets and keeps it until the page that asked for it goes
+/// away.
+/// </summary>
 public class ResManager : MonoBehaviour
 {
     public enum AssetType

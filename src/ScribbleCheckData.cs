@@ -1,7 +1,10 @@
-// An area described as a grid of check points in its owner's local space (a data asset of the paint and foam tools).
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// An area described as a grid of check points in its owner's local space (a data asset of the
+/// paint and foam tools).
+/// </summary>
 public class ScribbleCheckData : ScriptableObject
 {
     public List<Vector2> checkPoints = new List<Vector2>();

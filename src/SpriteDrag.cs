@@ -1,9 +1,12 @@
-// Drags a world-space sprite with the mouse or a touch (hit test on its own Collider2D); the sprite tools listen to its events.
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 
+/// <summary>
+/// Drags a world-space sprite with the mouse or a touch (hit test on its own Collider2D); the
+/// sprite tools listen to its events.
+/// </summary>
 public class SpriteDrag : MonoBehaviour
 {
     public bool canDrag = true;

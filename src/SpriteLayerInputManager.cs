@@ -1,6 +1,9 @@
-// Turns a tap on a world-space sprite into an OnClick(TouchEvent) message to this page's object, with the tapped object; a tap on the UI above it is not one.
 using UnityEngine;
 
+/// <summary>
+/// Turns a tap on a world-space sprite into an OnClick(TouchEvent) message to this page's object,
+/// with the tapped object; a tap on the UI above it is not one.
+/// </summary>
 public class SpriteLayerInputManager : MonoBehaviour
 {
     public class TouchEvent

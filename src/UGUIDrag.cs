@@ -1,10 +1,13 @@
-// Drags a UGUI element through the EventSystems drag handlers and tweens it home when let go; BaseTool listens to its events.
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
+/// <summary>
+/// Drags a UGUI element through the EventSystems drag handlers and tweens it home when let go;
+/// BaseTool listens to its events.
+/// </summary>
 public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
     /// <summary>

@@ -440,4 +440,28 @@ public class HomeMapTests : GameTest
         Assert.Equal(6, home.viewController.rootTrans.childCount);
         Assert.Contains(AdShown, logs);
     }
+
+    [Fact]
+    public void Voices_play_on_every_third_call_or_at_once_a_path_counts_as_a_call_and_stop_ends_them()
+    {
+        Go("Map");
+        var heard = new List<string>();
+        void Say(Action speak)
+        {
+            speak();
+            heard.Add(string.Concat(map.GetComponents<AudioSource>().Select(a => a.isPlaying ? "1" : "0")));
+            map.StopSound();
+        }
+        Say(map.PlayRandomSound);
+        Say(map.PlayRandomSound);
+        Say(map.PlayRandomSound);
+        Say(() => map.PlayAudio("Voices/common 1"));
+        Say(map.PlayRandomSound);
+        Say(map.PlayRandomSoundImmediately);
+        Say(map.PlayRandomSound);
+        Say(map.PlayRandomSoundEffect);
+        HostLoop.Run(1.1f);
+        Say(map.PlayRandomSoundEffect);
+        Assert.Equal("1 0 0 1 1 1 0 01 00", string.Join(" ", heard));
+    }
 }
