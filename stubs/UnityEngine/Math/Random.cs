@@ -1,14 +1,9 @@
-// Stand-in for the Unity engine's API (UnityEngine.Random): random numbers from System.Random, seeded by InitState.
+// Stand-in for the Unity engine's API (UnityEngine.Random): random numbers from System.Random.
 namespace UnityEngine
 {
     public static class Random
     {
         private static System.Random s_Rng = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            s_Rng = new System.Random(seed);
-        }
 
         public static float value { get { return s_Rng.Next(16777217) / 16777216f; } }
 
@@ -28,21 +23,6 @@ namespace UnityEngine
                 return (int)(minInclusive - s_Rng.NextInt64((long)minInclusive - maxExclusive));
             }
             return minInclusive;
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector2 p = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (p.sqrMagnitude <= 1f)
-                    {
-                        return p;
-                    }
-                }
-            }
         }
     }
 }

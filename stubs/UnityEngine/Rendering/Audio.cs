@@ -25,8 +25,6 @@ namespace UnityEngine
 
         public float volume { get; set; } = 1f;
 
-        public bool mute { get; set; }
-
         public float pitch { get; set; } = 1f;
 
         public bool playOnAwake { get; set; } = true;

@@ -21,13 +21,7 @@ namespace UnityEngine
             }
         }
 
-        public bool orthographic { get; set; } = true;
-
         public float orthographicSize { get; set; } = 5f;
-
-        public float depth { get; set; }
-
-        public int cullingMask { get; set; } = -1;
 
         public RenderTexture targetTexture { get; set; }
 

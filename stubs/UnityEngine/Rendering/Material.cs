@@ -13,13 +13,6 @@ namespace UnityEngine
             m_Values = new Dictionary<string, object>();
         }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            name = source.name;
-            m_Values = new Dictionary<string, object>(source.m_Values);
-        }
-
         // Blank placeholder art for Resources.Load.
         internal Material() : this(Shader.Find("Standard"))
         {
@@ -37,11 +30,6 @@ namespace UnityEngine
         {
             get { return GetColor("_Color"); }
             set { SetColor("_Color", value); }
-        }
-
-        public bool HasProperty(string name)
-        {
-            return m_Values.ContainsKey(name);
         }
 
         public void SetTexture(string name, Texture value)
@@ -62,16 +50,6 @@ namespace UnityEngine
         public Color GetColor(string name)
         {
             return m_Values.TryGetValue(name, out object v) && v is Color c ? c : default(Color);
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            m_Values[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return m_Values.TryGetValue(name, out object v) && v is float f ? f : 0f;
         }
     }
 

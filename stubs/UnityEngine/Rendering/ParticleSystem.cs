@@ -17,16 +17,6 @@ namespace UnityEngine
             Set(withChildren, false, false);
         }
 
-        public void Pause(bool withChildren = true)
-        {
-            Set(withChildren, false, true);
-        }
-
-        // There are no particles to remove.
-        public void Clear(bool withChildren = true)
-        {
-        }
-
         private void Set(bool withChildren, bool playing, bool paused)
         {
             foreach (ParticleSystem ps in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this })

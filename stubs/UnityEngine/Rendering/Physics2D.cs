@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's API (UnityEngine.Physics2D, RaycastHit2D, Collider2D, BoxCollider2D, CircleCollider2D): queries answered from collider geometry (rotation ignored).
+// Stand-in for the Unity engine's API (UnityEngine.Physics2D, RaycastHit2D, Collider2D, BoxCollider2D): queries answered from collider geometry (rotation ignored).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,12 +8,6 @@ namespace UnityEngine
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = -5;
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit2D[] hits = RaycastAll(origin, direction, distance, layerMask);
-            return hits.Length > 0 ? hits[0] : default(RaycastHit2D);
-        }
 
         // Nearest first; a ray starting inside a collider hits it at distance 0.
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -41,11 +35,6 @@ namespace UnityEngine
             return Colliders(layerMask).Where(c => c.OverlapPoint(point)).ToArray();
         }
 
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
-        {
-            return Colliders(layerMask).Where(c => c.OverlapCircle(point, radius)).ToArray();
-        }
-
         private static IEnumerable<Collider2D> Colliders(int layerMask)
         {
             return Object.FindObjectsOfType<Collider2D>()
@@ -68,11 +57,6 @@ namespace UnityEngine
 
         public float distance { get; }
 
-        public Transform transform
-        {
-            get { return collider != null ? collider.transform : null; }
-        }
-
         public static implicit operator bool(RaycastHit2D hit)
         {
             return hit.collider != null;
@@ -81,8 +65,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
-
         public Vector2 offset { get; set; }
 
         // World-space bounds.
@@ -104,13 +86,6 @@ namespace UnityEngine
         {
             Bounds b = bounds;
             return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
-        }
-
-        internal virtual bool OverlapCircle(Vector2 point, float radius)
-        {
-            Bounds b = bounds;
-            Vector2 nearest = new Vector2(Math.Clamp(point.x, b.min.x, b.max.x), Math.Clamp(point.y, b.min.y, b.max.y));
-            return (nearest - point).sqrMagnitude <= radius * radius;
         }
 
         // Distance along the (unit) ray where it enters the bounds, or -1 when it misses.
@@ -146,54 +121,6 @@ namespace UnityEngine
                 Vector3 s = transform.lossyScale;
                 return new Bounds(new Vector3(c.x, c.y, transform.position.z), new Vector3(size.x * Math.Abs(s.x), size.y * Math.Abs(s.y), 0f));
             }
-        }
-    }
-
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius { get; set; } = 0.5f;
-
-        private float worldRadius
-        {
-            get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)); }
-        }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector2 c = center;
-                float d = worldRadius * 2f;
-                return new Bounds(new Vector3(c.x, c.y, transform.position.z), new Vector3(d, d, 0f));
-            }
-        }
-
-        public override bool OverlapPoint(Vector2 point)
-        {
-            return (point - center).sqrMagnitude <= worldRadius * worldRadius;
-        }
-
-        internal override bool OverlapCircle(Vector2 point, float radius)
-        {
-            float r = worldRadius + radius;
-            return (point - center).sqrMagnitude <= r * r;
-        }
-
-        internal override float RayEnter(Vector2 origin, Vector2 dir, float maxDistance)
-        {
-            Vector2 m = origin - center;
-            float r = worldRadius, c = m.sqrMagnitude - r * r;
-            if (c <= 0f)
-            {
-                return 0f;
-            }
-            float b = m.x * dir.x + m.y * dir.y, disc = b * b - c;
-            if (b >= 0f || disc < 0f)
-            {
-                return -1f;
-            }
-            float t = -b - (float)Math.Sqrt(disc);
-            return t <= maxDistance ? t : -1f;
         }
     }
 }

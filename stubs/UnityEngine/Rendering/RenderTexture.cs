@@ -23,11 +23,6 @@ namespace UnityEngine
             temp.Release();
         }
 
-        public bool Create()
-        {
-            return true;
-        }
-
         public void Release()
         {
             DropPixels();

@@ -28,21 +28,6 @@ namespace UnityEngine
             return pixels[Index(x, y)];
         }
 
-        public Color[] GetPixels()
-        {
-            return (Color[])pixels.Clone();
-        }
-
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            Color[] block = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-            {
-                Array.Copy(pixels, (y + j) * width + x, block, j * blockWidth, blockWidth);
-            }
-            return block;
-        }
-
         public Color32[] GetPixels32()
         {
             Color[] p = pixels;
@@ -76,18 +61,6 @@ namespace UnityEngine
                 {
                     Store((y + j) * width + x + i, colors[j * blockWidth + i]);
                 }
-            }
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors.Length < pixels.Length)
-            {
-                throw new ArgumentException("SetPixels32: array is smaller than the texture");
-            }
-            for (int i = 0; i < pixels.Length; i++)
-            {
-                Store(i, colors[i]);
             }
         }
 

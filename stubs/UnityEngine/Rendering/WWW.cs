@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's API (UnityEngine.WWW): reads a file:// URL or a plain path from disk at once; other URLs fail (no network).
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -40,16 +39,6 @@ namespace UnityEngine
         }
 
         public string error { get; }
-
-        public byte[] bytes
-        {
-            get { return m_Bytes ?? new byte[0]; }
-        }
-
-        public string text
-        {
-            get { return Encoding.UTF8.GetString(bytes); }
-        }
 
         // A new blank texture on each read, sized as the PNG (art is not decoded).
         public Texture2D texture

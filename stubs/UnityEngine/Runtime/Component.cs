@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine's API (UnityEngine.Component, Behaviour): what is attached to a GameObject.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -28,19 +26,9 @@ namespace UnityEngine
             set { m_gameObject.tag = value; }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return m_gameObject.CompareTag(tag);
-        }
-
         public T GetComponent<T>()
         {
             return m_gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return m_gameObject.GetComponent(type);
         }
 
         public T[] GetComponents<T>()
@@ -61,11 +49,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             return m_gameObject.GetComponentInParent<T>();
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            return m_gameObject.GetComponentsInParent<T>(includeInactive);
         }
 
         public void SendMessage(string methodName)

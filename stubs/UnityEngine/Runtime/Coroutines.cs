@@ -44,8 +44,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        private Action<AsyncOperation> m_completed;
-
         internal AsyncOperation()
         {
         }
@@ -56,30 +54,10 @@ namespace UnityEngine
 
         public bool allowSceneActivation { get; set; } = true;
 
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone)
-                {
-                    value(this);
-                }
-                else
-                {
-                    m_completed += value;
-                }
-            }
-            remove { m_completed -= value; }
-        }
-
         internal void Complete()
         {
             progress = 1f;
             isDone = true;
-            m_completed?.Invoke(this);
-            m_completed = null;
         }
     }
 
@@ -88,18 +66,16 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour m_owner;
         internal readonly IEnumerator m_root;
-        internal readonly string m_name;
         private readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         internal object m_wait;
         private float m_resumeAt;
         private int m_frame;
         internal bool m_done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator root, string name)
+        internal Coroutine(MonoBehaviour owner, IEnumerator root)
         {
             m_owner = owner;
             m_root = root;
-            m_name = name;
             m_stack.Push(root);
         }
 

@@ -6,7 +6,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error = 0,
-        Assert = 1,
         Warning = 2,
         Log = 3,
         Exception = 4
@@ -19,27 +18,12 @@ namespace UnityEngine
             Write(LogType.Log, message, null);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write(LogType.Log, message, null);
-        }
-
         public static void LogWarning(object message)
         {
             Write(LogType.Warning, message, null);
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            Write(LogType.Warning, message, null);
-        }
-
         public static void LogError(object message)
-        {
-            Write(LogType.Error, message, null);
-        }
-
-        public static void LogError(object message, Object context)
         {
             Write(LogType.Error, message, null);
         }

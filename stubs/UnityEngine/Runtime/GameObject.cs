@@ -83,11 +83,6 @@ namespace UnityEngine
             get { return m_activeSelf && (m_transform.m_parent == null || m_transform.m_parent.m_gameObject.ActiveChain); }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return m_tag == tag;
-        }
-
         public void SetActive(bool value)
         {
             if (m_activeSelf == value)
@@ -262,19 +257,6 @@ namespace UnityEngine
                 }
             }
             return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                if (includeInactive || t.m_gameObject.ActiveChain)
-                {
-                    Collect(t.m_gameObject, list, true, true);
-                }
-            }
-            return list.ToArray();
         }
 
         private static void Collect<T>(GameObject go, List<T> list, bool includeInactive, bool selfOnly)

@@ -20,23 +20,11 @@ namespace UnityEngine
         internal static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> s_invokes = new List<Invocation>();
         internal static readonly List<KeyValuePair<Object, float>> s_destroys = new List<KeyValuePair<Object, float>>();
-        private static readonly List<Action> s_callbacks = new List<Action>();
         internal static bool s_creating;
         private static bool s_quit;
 
         // Raised by Reset() so other stand-ins can drop their own state (tweens, audio, render targets).
         public static event Action Resetting;
-
-        // Runs once per frame after coroutines and Invoke, before WaitForEndOfFrame (kept across Reset).
-        public static void AddFrameCallback(Action callback)
-        {
-            s_callbacks.Add(callback);
-        }
-
-        public static void RemoveFrameCallback(Action callback)
-        {
-            s_callbacks.Remove(callback);
-        }
 
         public static void Frame(float deltaTime = 1f / 60f)
         {
@@ -77,17 +65,6 @@ namespace UnityEngine
                         s_invokes.Remove(i);
                     }
                     i.owner.CallMessage(i.name, null, false);
-                }
-            }
-            foreach (Action a in s_callbacks.ToArray())
-            {
-                try
-                {
-                    a();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
                 }
             }
             foreach (Coroutine c in s_coroutines.ToArray())

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         Began = 0,
         Moved = 1,
-        Stationary = 2,
         Ended = 3,
         Canceled = 4
     }
@@ -16,28 +15,13 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
-        Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325
+        Mouse0 = 323
     }
 
     public static class Input
@@ -62,11 +46,6 @@ namespace UnityEngine
             get { return s_touches.Length; }
         }
 
-        public static Touch[] touches
-        {
-            get { return (Touch[])s_touches.Clone(); }
-        }
-
         public static Touch GetTouch(int index)
         {
             return s_touches[index];
@@ -87,19 +66,9 @@ namespace UnityEngine
             return Get((int)KeyCode.Mouse0 + button).upFrame == Time.frameCount;
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return Get((int)key).held;
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return Get((int)key).downFrame == Time.frameCount;
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return Get((int)key).upFrame == Time.frameCount;
         }
 
         // Host API (stand-in only)

@@ -144,43 +144,17 @@ namespace UnityEngine
             {
                 throw new NullReferenceException("routine is null");
             }
-            return Begin(routine, null);
+            return Begin(routine);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = FindMethod(GetType(), methodName, value, value != null);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            IEnumerator routine;
-            try
-            {
-                routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException ?? e, this);
-                return null;
-            }
-            return Begin(routine, methodName);
-        }
-
-        private Coroutine Begin(IEnumerator routine, string methodName)
+        private Coroutine Begin(IEnumerator routine)
         {
             if (!IsAlive || !m_gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + (IsAlive ? name : "null") + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine(this, routine, methodName);
+            var c = new Coroutine(this, routine);
             HostLoop.s_coroutines.Add(c);
             c.Step();
             return c;
@@ -189,16 +163,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine)
         {
             HostLoop.StopCoroutines(this, c => c.m_root == routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            HostLoop.StopCoroutines(this, c => c == routine);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            HostLoop.StopCoroutines(this, c => c.m_name == methodName);
         }
 
         public void StopAllCoroutines()
@@ -224,21 +188,6 @@ namespace UnityEngine
         public void CancelInvoke()
         {
             HostLoop.s_invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            HostLoop.s_invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.name == methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return HostLoop.s_invokes.Exists(i => ReferenceEquals(i.owner, this));
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return HostLoop.s_invokes.Exists(i => ReferenceEquals(i.owner, this) && i.name == methodName);
         }
 
         public static void print(object message)

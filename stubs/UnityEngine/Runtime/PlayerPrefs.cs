@@ -48,22 +48,12 @@ namespace UnityEngine
             return Data.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Data.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         }
 
         public static void SetInt(string key, int value)
-        {
-            Data[key] = value;
-        }
-
-        public static void SetFloat(string key, float value)
         {
             Data[key] = value;
         }
@@ -76,11 +66,6 @@ namespace UnityEngine
         public static bool HasKey(string key)
         {
             return Data.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Data.Remove(key);
         }
 
         public static void DeleteAll()

@@ -12,24 +12,6 @@ namespace UnityEngine
         {
         }
 
-        public Vector2 anchorMin
-        {
-            get { return m_anchorMin; }
-            set { Vector2 p = anchoredPosition; m_anchorMin = value; anchoredPosition = p; }
-        }
-
-        public Vector2 anchorMax
-        {
-            get { return m_anchorMax; }
-            set { Vector2 p = anchoredPosition; m_anchorMax = value; anchoredPosition = p; }
-        }
-
-        public Vector2 pivot
-        {
-            get { return m_pivot; }
-            set { Vector2 p = anchoredPosition; m_pivot = value; anchoredPosition = p; }
-        }
-
         public Vector2 sizeDelta
         {
             get { return m_sizeDelta; }
@@ -44,12 +26,6 @@ namespace UnityEngine
                 Vector2 r = AnchorReference();
                 m_localPosition = new Vector3(value.x + r.x, value.y + r.y, m_localPosition.z);
             }
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, m_localPosition.z); }
-            set { anchoredPosition = value; m_localPosition.z = value.z; }
         }
 
         public Rect rect

@@ -51,11 +51,6 @@ namespace UnityEngine
             return LoadAll(path, typeof(Object));
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            return Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o);
-        }
-
         // The registered assets at path and in the folders under it.
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {

@@ -7,8 +7,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
+        Single = 0
     }
 
     public struct Scene
@@ -22,11 +21,6 @@ namespace UnityEngine.SceneManagement
         public string name { get; }
 
         public int buildIndex { get; }
-
-        public bool IsValid()
-        {
-            return name != null;
-        }
     }
 
     public static class SceneManager
@@ -43,11 +37,6 @@ namespace UnityEngine.SceneManagement
         private static readonly List<Pending> s_pending = new List<Pending>();
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-        public static int sceneCountInBuildSettings
-        {
-            get { return s_buildOrder.Length; }
-        }
 
         // Host API (stand-in only): the scenes of the build; the active scene becomes names[0].
         public static void SetBuildOrder(params string[] names)
@@ -66,25 +55,9 @@ namespace UnityEngine.SceneManagement
             LoadSceneAsync(sceneName, LoadSceneMode.Single);
         }
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            LoadSceneAsync(sceneName, mode);
-        }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            LoadSceneAsync(sceneBuildIndex);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            bool known = sceneBuildIndex >= 0 && sceneBuildIndex < s_buildOrder.Length;
-            return Queue(known ? s_buildOrder[sceneBuildIndex] : null, sceneBuildIndex, "build index " + sceneBuildIndex, LoadSceneMode.Single);
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)

@@ -7,12 +7,10 @@ namespace UnityEngine.EventSystems
 
     public interface IPointerEnterHandler : IEventSystemHandler
     {
-        void OnPointerEnter(PointerEventData eventData);
     }
 
     public interface IPointerExitHandler : IEventSystemHandler
     {
-        void OnPointerExit(PointerEventData eventData);
     }
 
     public interface IPointerDownHandler : IEventSystemHandler
@@ -22,7 +20,6 @@ namespace UnityEngine.EventSystems
 
     public interface IPointerUpHandler : IEventSystemHandler
     {
-        void OnPointerUp(PointerEventData eventData);
     }
 
     public interface IPointerClickHandler : IEventSystemHandler
@@ -47,22 +44,6 @@ namespace UnityEngine.EventSystems
 
     public abstract class AbstractEventData
     {
-        protected bool m_Used;
-
-        public virtual void Reset()
-        {
-            m_Used = false;
-        }
-
-        public virtual void Use()
-        {
-            m_Used = true;
-        }
-
-        public virtual bool used
-        {
-            get { return m_Used; }
-        }
     }
 
     public class BaseEventData : AbstractEventData
@@ -99,9 +80,7 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton
         {
-            Left = 0,
-            Right = 1,
-            Middle = 2
+            Left = 0
         }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
@@ -109,34 +88,11 @@ namespace UnityEngine.EventSystems
             pointerId = -1;
         }
 
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
         public Vector2 delta { get; set; }
         public int pointerId { get; set; }
         public InputButton button { get; set; }
-        public int clickCount { get; set; }
         public bool dragging { get; set; }
-
-        // The camera of the canvas the press (or the current raycast) hit; null for an overlay canvas.
-        public Camera pressEventCamera
-        {
-            get { return CameraOf(pointerPressRaycast.gameObject); }
-        }
-
-        public Camera enterEventCamera
-        {
-            get { return CameraOf(pointerCurrentRaycast.gameObject); }
-        }
-
-        private static Camera CameraOf(GameObject go)
-        {
-            Canvas canvas = go != null ? Canvas.Find(go.transform) : null;
-            return canvas != null ? canvas.eventCamera : null;
-        }
     }
 }

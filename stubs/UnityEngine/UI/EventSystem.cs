@@ -47,11 +47,6 @@ namespace UnityEngine.EventSystems
             get { return m_Selected; }
         }
 
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            m_Selected = selected;
-        }
-
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
         {
             m_Selected = selected;

@@ -7,9 +7,6 @@ namespace UnityEngine.UI
     {
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
-        public Vector2 velocity { get; set; }
 
         public float horizontalNormalizedPosition
         {
@@ -21,21 +18,6 @@ namespace UnityEngine.UI
         {
             get { return GetNormalizedPosition(1); }
             set { SetNormalizedPosition(value, 1); }
-        }
-
-        public Vector2 normalizedPosition
-        {
-            get { return new Vector2(GetNormalizedPosition(0), GetNormalizedPosition(1)); }
-            set
-            {
-                SetNormalizedPosition(value.x, 0);
-                SetNormalizedPosition(value.y, 1);
-            }
-        }
-
-        public void StopMovement()
-        {
-            velocity = Vector2.zero;
         }
 
         private RectTransform viewRect
@@ -95,16 +77,6 @@ namespace UnityEngine.UI
 
     public class AspectRatioFitter : UIBehaviour
     {
-        public enum AspectMode
-        {
-            None,
-            WidthControlsHeight,
-            HeightControlsWidth,
-            FitInParent,
-            EnvelopeParent
-        }
-
-        public AspectMode aspectMode { get; set; }
         public float aspectRatio { get; set; } = 1f;
     }
 }

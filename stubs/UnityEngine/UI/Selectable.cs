@@ -60,12 +60,6 @@ namespace UnityEngine.UI
         private ToggleGroup m_Group;
         private bool m_IsOn;
 
-        public ToggleGroup group
-        {
-            get { return m_Group; }
-            set { SetToggleGroup(value, true); }
-        }
-
         public bool isOn
         {
             get { return m_IsOn; }

@@ -7,7 +7,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -22,20 +21,10 @@ namespace UnityEngine.Events
             }
         }
 
-        protected void RemoveCall(Delegate call)
-        {
-            m_Calls.RemoveAll(d => d.Equals(call));
-        }
-
-        // A snapshot: listeners added or removed while invoking take effect from the next Invoke.
+        // A snapshot: listeners added while invoking take effect from the next Invoke.
         protected Delegate[] PrepareInvoke()
         {
             return m_Calls.ToArray();
-        }
-
-        public void RemoveAllListeners()
-        {
-            m_Calls.Clear();
         }
     }
 
@@ -45,11 +34,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             AddCall(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveCall(call);
         }
 
         public void Invoke()
@@ -67,11 +51,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             AddCall(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveCall(call);
         }
 
         public void Invoke(T0 arg0)
