@@ -178,6 +178,9 @@ public class ToolTests : GameTest
         var layers = Object.FindObjectsOfType<RenderTexturePainter>().Where(p => p.name == "0clone").OrderBy(p => p.canvasAlpha).ToList();
         Assert.Equal(new[] { 0.333, 0.667, 1 }, layers.Select(p => Math.Round(p.canvasAlpha, 3)));
         Assert.Equal(Color.yellow, Px(layers[2], 16, 16));
+        Assert.NotSame(sand.renderTexture, layers[0].renderTexture);
+        Assert.Equal(0f, Px(sand, 16, 16).a);
+        Assert.Equal(1f, sand.canvasAlpha);
         Assert.Null(rake.GetComponent<Collider2D>());
         Assert.True(Sent("EVENT_UIEVENT_SET_PROGRESS") > 0);
     }
