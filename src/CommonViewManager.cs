@@ -12,6 +12,8 @@ public class CommonViewManager : MonoBehaviour
 {
     public Transform finger;
     public Transform arrow;
+    // The hint round now running, so hiding the hint stops that very coroutine.
+    IEnumerator fingerRoutine;
     public virtual void PreLoad()
     {
     }
@@ -124,15 +126,16 @@ public class CommonViewManager : MonoBehaviour
                     var tex = www.textureNonReadable;
                     tex.wrapMode = TextureWrapMode.Clamp;
 
+                    var sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f, 100);
                     if (sr)
                     {
-                        sr.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f, 100);
+                        sr.sprite = sprite;
                     }
 
                     tex.name = url;
                     if (null != callBack)
                     {
-                        callBack(sr.sprite);
+                        callBack(sprite);
                     }
                 }
                 else
@@ -249,11 +252,14 @@ public class CommonViewManager : MonoBehaviour
             {
                 // Each round shows the finger at a random from point and moves it to the to point
                 // with the same index, so both lists are paired by position.
-                StartCoroutine(FingerMore(fromPosList, toPosList));
+                StartCoroutine(fingerRoutine = FingerMore(fromPosList, toPosList));
             }
             else
             {
-                StopCoroutine(FingerMore(fromPosList, toPosList));
+                if (fingerRoutine != null)
+                {
+                    StopCoroutine(fingerRoutine);
+                }
                 finger.DOKill();
                 finger.gameObject.SetActive(false);
             }
@@ -279,7 +285,7 @@ public class CommonViewManager : MonoBehaviour
                         finger.gameObject.SetActive(false);
                         // The next round is started from the tween's completion, so killing the
                         // finger tween ends the chain.
-                        StartCoroutine(FingerMore(fromPosList, toPosList));
+                        StartCoroutine(fingerRoutine = FingerMore(fromPosList, toPosList));
                     });
                 }
             }
@@ -350,11 +356,14 @@ public class CommonViewManager : MonoBehaviour
             if (isShow)
             {
                 StopAllCoroutines();
-                StartCoroutine(FingerByOneMore(fromPosList, toPos));
+                StartCoroutine(fingerRoutine = FingerByOneMore(fromPosList, toPos));
             }
             else
             {
-                StopCoroutine(FingerByOneMore(fromPosList, toPos));
+                if (fingerRoutine != null)
+                {
+                    StopCoroutine(fingerRoutine);
+                }
                 finger.DOKill();
                 finger.gameObject.SetActive(false);
             }
@@ -373,7 +382,7 @@ public class CommonViewManager : MonoBehaviour
             finger.DOLocalMove(toPos, 2.0f).OnComplete(() =>
             {
                 finger.gameObject.SetActive(false);
-                StartCoroutine(FingerByOneMore(fromPosList, toPos));
+                StartCoroutine(fingerRoutine = FingerByOneMore(fromPosList, toPos));
             });
         }
 

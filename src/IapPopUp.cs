@@ -216,6 +216,7 @@ public class IapPopUp : MonoBehaviour
                 }else{
                     if ( PluginManager.netAvailable){
                         if (PluginManager.Instance.ShowRewardAdOrShowCrossIfRewardNotReady(null)){
+                            RemoveAllVideoListeners();
                             PluginManager.Instance.OnAdsRewardHandler += OnAdsRewardHandler;
                         }
                     }else{
@@ -283,6 +284,8 @@ public class IapPopUp : MonoBehaviour
         }
     }
     void Close(){
+        if (!enabled)
+            return;//already closing.
 
         RemoveAllVideoListeners();
 

@@ -64,6 +64,7 @@ public class MapUi : MonoBehaviour {
         // hide's OnComplete could deactivate buttons after they reappear.
         btnShop.DOKill();
         btnMusic.DOKill();
+        btnMusicOff.DOKill();
         btnRateus.DOKill();
         btnHome.DOKill();
         btnReset.DOKill();
@@ -118,10 +119,9 @@ public class MapUi : MonoBehaviour {
     /// </summary>
     public void HideBtn(float Speed)
     {
-        // btnMusicOff is never killed here or in ShowBtn, so its hide and show tweens can overlap
-        // if the menu is toggled quickly.
         btnShop.DOKill();
         btnMusic.DOKill();
+        btnMusicOff.DOKill();
         btnRateus.DOKill();
         btnHome.DOKill();
         btnReset.DOKill();

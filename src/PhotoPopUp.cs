@@ -66,7 +66,7 @@ public class PhotoPopUp : MonoBehaviour
         pic.texture = texture; 
 
         yield return new WaitForSeconds(0.1f);
-        // Saved as JPG at quality 90 even though the file is named screenshot.png.
+        // Saved as JPG at quality 90.
         m_bytes = texture.EncodeToJPG(90);
         m_tempPath = SaveToLocal();
     }
@@ -145,7 +145,7 @@ public class PhotoPopUp : MonoBehaviour
         // Android.
         PluginManager.Instance.OnPermissionAction = (bool value, string msg) =>
         {
-            if (value)
+            if (value && m_bytes != null)
             {
                 PluginManager.Instance.sharePlugin.SaveImage("Summer Beach Adventure", m_bytes, m_bytes.Length);
             }
@@ -189,15 +189,15 @@ public class PhotoPopUp : MonoBehaviour
         {
             if(Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer)
             {
-                // Takes the "Assets" folder off dataPath, putting the file in the project or
-                // player root.
-                string path = Application.dataPath.Substring(0, Application.dataPath.Length - 6) + "/screenshot.png";
+                // Takes the last folder ("Assets", or the player's "_Data" folder) off dataPath,
+                // putting the file in the project or player root.
+                string path = Path.GetDirectoryName(Application.dataPath) + "/screenshot.jpg";
                 File.WriteAllBytes(path, m_bytes);
                 return path;
             }
             else
             {
-                string path = Application.persistentDataPath + "/screenshot.png";
+                string path = Application.persistentDataPath + "/screenshot.jpg";
                 File.WriteAllBytes(path, m_bytes);
                 return path;
             }

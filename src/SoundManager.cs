@@ -43,10 +43,15 @@ public class SoundManager : MonoBehaviour
         set
         {
             _volume = value;
-            // Updates music and one-shots only. Looping sounds keep the volume they started with.
+            // Updates music, one-shots and looping sounds.
             if (_bgMusic != null)
                 _bgMusic.volume = _volume;
             foreach (KeyValuePair<string, AudioSource> kv in _oneShot)
+            {
+                if (kv.Value != null)
+                    kv.Value.volume = _volume;
+            }
+            foreach (KeyValuePair<string, AudioSource> kv in _continuousShot)
             {
                 if (kv.Value != null)
                     kv.Value.volume = _volume;
@@ -117,8 +122,8 @@ public class SoundManager : MonoBehaviour
         if (Instance.BGMusic == null || clip == null)
             return;
 
-        // The same clip name already loaded means music keeps playing and is not restarted.
-        if (Instance.BGMusic.clip != null && Instance.BGMusic.clip.name.CompareTo(clip.name) == 0)
+        // The same clip name already playing keeps playing and is not restarted.
+        if (Instance.BGMusic.isPlaying && Instance.BGMusic.clip != null && Instance.BGMusic.clip.name.CompareTo(clip.name) == 0)
         {
             return;
         }
@@ -153,12 +158,13 @@ public class SoundManager : MonoBehaviour
         // While muted (below 0.01), no new source is created at all.
         if (Instance.Volume < 0.01)
             return;
-        // Keyed by clip name, so a second request for a sound that is already looping is ignored.
-        if (Instance._continuousShot.ContainsKey(clip.name))
+        // Keyed by clip name, so a second request for a sound that is already looping is ignored;
+        // a source a scene load destroyed is replaced.
+        if (Instance._continuousShot.ContainsKey(clip.name) && Instance._continuousShot[clip.name] != null)
             return;
         GameObject go = new GameObject(clip.name);
         AudioSource source = go.AddComponent<AudioSource>();
-        Instance._continuousShot.Add(clip.name, source);
+        Instance._continuousShot[clip.name] = source;
         source.loop = true;
         source.clip = clip;
         // A volume of 0 means use the manager's current volume.
@@ -179,11 +185,11 @@ public class SoundManager : MonoBehaviour
         _sb.Append(index);
         string _name = _sb.ToString();
 
-        if (Instance._continuousShot.ContainsKey(_name))
+        if (Instance._continuousShot.ContainsKey(_name) && Instance._continuousShot[_name] != null)
             return;
         GameObject go = new GameObject(_name);
         AudioSource source = go.AddComponent<AudioSource>();
-        Instance._continuousShot.Add(_name, source);
+        Instance._continuousShot[_name] = source;
         source.loop = true;
         source.clip = clip;
         source.volume = Instance.Volume;
@@ -251,8 +257,12 @@ public class SoundManager : MonoBehaviour
     {
         if (!Instance._continuousShot.ContainsKey(name))
             return;
-        Instance._continuousShot[name].Stop();
-        Destroy(Instance._continuousShot[name].gameObject);
+        // A source a scene load destroyed has nothing left to stop.
+        if (Instance._continuousShot[name] != null)
+        {
+            Instance._continuousShot[name].Stop();
+            Destroy(Instance._continuousShot[name].gameObject);
+        }
         Instance._continuousShot.Remove(name);
     }
 
@@ -264,8 +274,11 @@ public class SoundManager : MonoBehaviour
 
         if (!Instance._continuousShot.ContainsKey(_name))
             return;
-        Instance._continuousShot[_name].Stop();
-        Destroy(Instance._continuousShot[_name].gameObject);
+        if (Instance._continuousShot[_name] != null)
+        {
+            Instance._continuousShot[_name].Stop();
+            Destroy(Instance._continuousShot[_name].gameObject);
+        }
         Instance._continuousShot.Remove(_name);
     }
 }

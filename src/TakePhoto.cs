@@ -256,7 +256,7 @@ public class TakePhoto : PopUpUIManager
 		// file.
 		PluginManager.Instance.OnPermissionAction = (value, msg) =>
 		{
-            if (value)
+            if (value && _photoBytes != null)
             {
                 PluginManager.Instance.sharePlugin.SaveImage("My Mad Teacher School Classroom Play", _photoBytes, _photoBytes.Length);
             }
@@ -307,14 +307,14 @@ public class TakePhoto : PopUpUIManager
 			if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor)
 			{
 				// In the editor, dataPath ends in "/Assets" (6 characters), so "/proj/Assets"
-				// becomes "/proj/screenshot.png".
-				var path1 = Application.dataPath.Substring(0, Application.dataPath.Length - 6) + "/screenshot.png";
+				// becomes "/proj/screenshot.jpg".
+				var path1 = Application.dataPath.Substring(0, Application.dataPath.Length - 6) + "/screenshot.jpg";
 				File.WriteAllBytes(path1, _photoBytes);
 				return path1;
 			}
 			else
 			{
-				var path2 = Application.persistentDataPath + "/screenshot.png";
+				var path2 = Application.persistentDataPath + "/screenshot.jpg";
 				File.WriteAllBytes(path2, _photoBytes);
 				return path2;
 			}

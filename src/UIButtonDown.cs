@@ -62,12 +62,9 @@ public class UIButtonDown : MonoBehaviour, IPointerDownHandler
     {
         if (_callBack != null && _callBack.Count > 0)
         {
-           if(_sound.CompareTo("none") != 0)
+            for (int i = 0; i < _callBack.Count; i++)
             {
-                for (int i = 0; i < _callBack.Count; i++)
-                {
-                    _callBack[i]();
-                }
+                _callBack[i]();
             }
         }
         else

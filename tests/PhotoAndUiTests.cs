@@ -43,7 +43,7 @@ public class PhotoAndUiTests : GameTest
         protected override void addListener()
         {
             AddButtonClick(btn, Hit);
-            AddButtonClick(btn, Hit);
+            AddButtonClick(btn, Hit, "none");
             onTransAction(btn, e => downs++, EventTriggerType.PointerDown);
         }
 
@@ -134,7 +134,7 @@ public class PhotoAndUiTests : GameTest
         Assert.False(canvas.transform.Find("Off").gameObject.activeSelf);
         Assert.Equal(Vector3.one, photo.Find("PopUp").localScale);
         Assert.Equal(64, photo.Find("PopUp/Mask/Photo").GetComponent<RawImage>().texture.width);
-        var file = Application.persistentDataPath + "/screenshot.png";
+        var file = Application.persistentDataPath + "/screenshot.jpg";
         var jpg = File.ReadAllBytes(file);
         Assert.NotEmpty(jpg);
 
@@ -163,13 +163,18 @@ public class PhotoAndUiTests : GameTest
         Application.SetPlatform(RuntimePlatform.Android);
         Screen.SetResolution(64, 48, false);
         var canvas = Canvas().gameObject.GetComponent<Canvas>();
-        var go = Add(canvas.transform, "PhotoPopUp");
-        var pop = go.AddComponent<PhotoPopUp>();
-        pop.mask = Add(go.transform, "Mask", typeof(Image)).GetComponent<Image>();
-        pop.container = Add(go.transform, "Box").transform;
-        pop.pic = Add(go.transform, "Box/Pic", typeof(RawImage), typeof(AspectRatioFitter)).GetComponent<RawImage>();
-        pop.bgObj = Add(go.transform, "Box/Bg", typeof(AspectRatioFitter));
-        pop.logoPrefab = new GameObject("Logo");
+        PhotoPopUp Open()
+        {
+            var pop = Add(canvas.transform, "PhotoPopUp").AddComponent<PhotoPopUp>();
+            pop.mask = Add(pop.transform, "Mask", typeof(Image)).GetComponent<Image>();
+            pop.container = Add(pop.transform, "Box").transform;
+            pop.pic = Add(pop.transform, "Box/Pic", typeof(RawImage), typeof(AspectRatioFitter)).GetComponent<RawImage>();
+            pop.bgObj = Add(pop.transform, "Box/Bg", typeof(AspectRatioFitter));
+            pop.logoPrefab = new GameObject("Logo");
+            return pop;
+        }
+        var pop = Open();
+        var go = pop.gameObject;
 
         HostLoop.Frame();
         Assert.Equal(10000f, canvas.planeDistance);
@@ -179,7 +184,7 @@ public class PhotoAndUiTests : GameTest
         Assert.Equal(Vector3.one, go.transform.localScale);
         Assert.Equal(48, pop.pic.texture.height);
         Assert.Null(GameObject.Find("__temp"));
-        var file = Application.persistentDataPath + "/screenshot.png";
+        var file = Application.persistentDataPath + "/screenshot.jpg";
         Assert.True(File.Exists(file));
 
         pop.OnClickDown();
@@ -197,6 +202,15 @@ public class PhotoAndUiTests : GameTest
         Assert.DoesNotContain(logs, l => l.StartsWith("Share"));
         HostLoop.Run(0.7f);
         Assert.True(go == null);
+
+        // The Windows player keeps its data in "<root>/<game>_Data" and the photo beside that folder.
+        Application.SetPlatform(RuntimePlatform.WindowsPlayer);
+        Directory.CreateDirectory(Application.dataPath);
+        Open();
+        HostLoop.Run(1.2f);
+        file = System.IO.Path.GetDirectoryName(Application.dataPath) + "/screenshot.jpg";
+        Assert.True(File.Exists(file));
+        File.Delete(file);
     }
 
     [Fact]

@@ -421,14 +421,24 @@ public class PopUpTests : GameTest
         SoundManager.StopContinuousSound("rain");
         HostLoop.Frame();
         Assert.False(rain);
+        SoundManager.PlayContinuous("rain");
+        SceneManager.LoadScene("Map");
+        HostLoop.Frame();
+        Assert.Empty(playing("rain"));
+        SoundManager.PlayContinuous("rain");
+        rain = Assert.Single(playing("rain"));
 
         SoundManager.PlayBGMusic(Resources.Load<AudioClip>("theme"));
         var bg = Assert.Single(playing("theme"));
         Assert.True(bg.loop);
+        SoundManager.StopBGMusic();
+        SoundManager.PlayBGMusic(Resources.Load<AudioClip>("theme"));
+        Assert.True(bg.isPlaying);
         SoundManager.Instance.Volume = 0.1f;
         Assert.Equal(0.1f, bg.volume);
         SoundManager.Instance.IsMute = true;
         Assert.Equal(0f, bg.volume);
+        Assert.Equal(0f, rain.volume);
         SoundManager.PlayOneShot("tap");
         HostLoop.Frame();
         Assert.Empty(playing("tap"));

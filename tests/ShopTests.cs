@@ -212,6 +212,10 @@ public class ShopTests : GameTest
         var pop = Shown();
         Content.Click(pop.btnRestore);
         Assert.Contains(log, l => l.Contains("restore requested"));
+        HostLoop.Run(0.2f);
+        Content.Click(pop.btnRestore);
+        HostLoop.Run(1f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<BlockLayer>());
         Assert.Equal("0000-", Flags());
         PluginManager.Instance.ReportRestore(UnlockManager.all_makeup, "other.game.item", UnlockManager.no_ads);
         Assert.Equal("0010A", Flags());

@@ -509,7 +509,9 @@ public class ToolTests : GameTest
         hat.transform.SetParent(arm.transform);
         hat.sprite = Content.Sprite(Color.white, 2);
         var got = new List<Texture2D>();
+        var sprites = new List<Sprite>();
         int swaps = 0;
+        view.LoadOrReplaceSpr("BBL1002/a.png", null, sprites.Add);
         view.LoadOrReplaceTex("BBL1002/a.png", sr, got.Add);
         view.LoadOrReplaceTex("BBL1002/none.png", null, got.Add);
         view.LoadTex("BBL1002/none.png", got.Add);
@@ -523,6 +525,7 @@ public class ToolTests : GameTest
         Assert.Same(got[0], sr.sprite.texture);
         Assert.Equal(0.08f, sr.sprite.bounds.size.x, 4);
         Assert.Null(got[1] ?? got[2]);
+        Assert.Equal(8, Assert.Single(sprites).texture.width);
         Assert.Equal(1, swaps);
         Assert.Equal(8, hat.sprite.texture.width);
     }
@@ -568,5 +571,15 @@ public class ToolTests : GameTest
         HostLoop.Run(0.4f);
         Assert.True(b.GetComponent<SpriteDrag>().enabled && b.GetComponent<Collider2D>().enabled);
         Assert.Equal(0, a.GetComponent<SpriteRenderer>().sortingOrder);
+
+        var points = new List<Vector3> { Vector3.right };
+        view.FingerPToPByMore(points, points, true);
+        view.FingerPToPByMore(points, points, false);
+        HostLoop.Run(0.3f);
+        Assert.False(view.finger.gameObject.activeSelf);
+        view.FingerPToPByOneMore(points, Vector3.up, true);
+        view.FingerPToPByOneMore(points, Vector3.up, false);
+        HostLoop.Run(0.3f);
+        Assert.False(view.finger.gameObject.activeSelf);
     }
 }
