@@ -395,12 +395,16 @@ public class MakeUpUi : CommonUIManager
 			m_isHideTool = true;
 			m_CurTool.GetComponent<UGUIDrag>().enabled = false;
 			// The tool slides to x = 120 to leave the screen. Only on completion does it
-			// deactivate the tool and clear m_CurTool. If this tween is killed, m_CurTool and
-			// m_isHideTool stay as they are.
+			// deactivate that tool, and clear m_CurTool unless another tool was shown since.
+			// If this tween is killed, m_CurTool and m_isHideTool stay as they are.
+			RectTransform tool = m_CurTool;
 			m_CurTool.DOAnchorPosX(120,0.5f).SetEase(Ease.InBack).OnComplete(() =>
 			{
-				m_CurTool.gameObject.SetActive(false);
-				m_CurTool = null;
+				tool.gameObject.SetActive(false);
+				if (m_CurTool == tool)
+				{
+					m_CurTool = null;
+				}
 				m_isHideTool = false;
 			});
 		}

@@ -199,6 +199,23 @@ public class MakeUpTests : GameTest
     }
 
     [Fact]
+    public void A_brush_picked_while_the_last_one_slides_out_stays_and_the_last_one_goes()
+    {
+        Enter();
+        ui.OnBrowToolSelect(ui.selectObjList[1]);
+        Paint(ui.OnBrowSelect, ui.browTool, "brows/brows_2.png", Girl.Find("brows"));
+        ui.OnLipstickToolSelect(ui.selectObjList[2]);
+        HostLoop.Run(0.2f);
+        Paint(ui.OnLipstickSelect, ui.lipstickTool, "lipstick/mouth_3.png", Girl.Find("lipstick"));
+        HostLoop.Run(0.5f);
+        Assert.False(ui.browTool.gameObject.activeSelf);
+        Assert.True(ui.lipstickTool.gameObject.activeSelf);
+        ui.OnBrowToolSelect(ui.selectObjList[1]);
+        HostLoop.Run(0.6f);
+        Assert.False(ui.lipstickTool.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void Each_cosmetic_is_painted_by_its_brush_onto_its_own_layer_which_MainRole_holds()
     {
         Enter();
