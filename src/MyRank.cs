@@ -79,14 +79,14 @@ public class MyRank : MonoBehaviour
                     ri = riList[i]; index_self = i; break;
                 }
             }
-            if (ri == null) { return; }
+            if (ri == null) { goto prompt; }
 
             // get back index
             int back_rank = int.Parse(ri.rank) - UnityEngine.Random.Range(2, 5); if (back_rank < 1) { back_rank = 1; }
             // Matches on the rank as text, so rank strings must hold plain integers with no
             // padding.
             int back_index = -1; for (int i = 0; i < riList.Length; i++) { if (riList[i].rank.Equals(back_rank.ToString())) { back_index = i; break; } }
-            if (back_index == -1) { return; };
+            if (back_index == -1) { goto prompt; };
             Debug.LogError(back_index + "start");
             // move
             List<Vector3> posList = new List<Vector3>(); posList.Clear();
@@ -125,6 +125,7 @@ public class MyRank : MonoBehaviour
             MainRole.Instance.rankInfoList.Sort((ri1, ri2) => { return int.Parse(ri1.rank).CompareTo(int.Parse(ri2.rank)); });
         }
 
+    prompt:
         AudioManager.Instance.PlaySoundEffect("UI/Lock On Button");
         this.enabled = true;
         OnCallBack += callBack;

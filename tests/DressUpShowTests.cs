@@ -305,6 +305,24 @@ public class DressUpShowTests : GameTest
     }
 
     [Fact]
+    public void A_board_of_the_top_20_without_the_player_row_still_offers_to_go_on()
+    {
+        Seed();
+        Go("MakeUp");
+        var rows = Resources.Load<MyRank>("SSMuMakeUp").rankRoot;
+        while (rows.childCount > 20)
+        {
+            Object.DestroyImmediate(rows.GetChild(20).gameObject);
+        }
+        Messenger.DispatchEvent("GO_TO_MAKEUP_RANK");
+        var rank = Shown<MyRank>();
+        HostLoop.Run(3.9f);
+        Assert.True(rank.d1Obj.activeSelf);
+        Assert.False(rank.d2Obj.activeSelf);
+        Assert.Equal("30", MainRole.Instance.rankInfoList.Single(r => r.Id == 10030).rank);
+    }
+
+    [Fact]
     public void What_MakeUp_saved_is_what_DressUp_ShowTime_and_MakeUp_again_restore_with_the_default_outfit_filled_in()
     {
         Png("headwear/headwear_3", "headwear/headwear_b_3", "earring/earring_4");
