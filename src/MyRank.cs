@@ -9,7 +9,7 @@ using DG.Tweening.Plugins.Options;
 
 /// <summary>
 /// Leaderboard popup that moves the player's row (Id 10030) up a few ranks, then asks whether to
-/// continue. OnCallBack collects Show's callback but is never invoked here.
+/// continue. Show's callback hears true on yes and false on no.
 /// </summary>
 public class MyRank : MonoBehaviour
 {
@@ -213,6 +213,7 @@ public class MyRank : MonoBehaviour
         AudioManager.Instance.PlaySoundEffect("UI/button36");
         // This popup is not destroyed on yes; only the No path destroys it.
         OnClickClose(()=> {
+            if (OnCallBack != null) { OnCallBack(true); }
             Messenger.DispatchEvent("MAKEUP_YES");
         });
     }
@@ -221,6 +222,7 @@ public class MyRank : MonoBehaviour
     {
         AudioManager.Instance.PlaySoundEffect("UI/button36");
         OnClickClose(() => {
+            if (OnCallBack != null) { OnCallBack(false); }
             OnClickClose2();
             Messenger.DispatchEvent("MAKEUP_NO");
         });

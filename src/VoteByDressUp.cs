@@ -65,6 +65,11 @@ public class VoteByDressUp : MonoBehaviour {
                 // The callback runs at once, 0.8s before the object is destroyed.
                 cb();
             }
+            if (OnCallBack != null)
+            {
+                OnCallBack(true);
+            }
+            OnCallBack = null;
         }
     }
 

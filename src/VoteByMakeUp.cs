@@ -62,6 +62,11 @@ public class VoteByMakeUp : MonoBehaviour
                 // The callback runs at once, 0.8 s before the panel is destroyed.
                 cb();
             }
+            if (OnCallBack != null)
+            {
+                OnCallBack(true);
+            }
+            OnCallBack = null;
         }
 
     }

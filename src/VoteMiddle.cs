@@ -80,6 +80,11 @@ public class VoteMiddle : MonoBehaviour
             {
                 cb();
             }
+            if (OnCallBack != null)
+            {
+                OnCallBack(true);
+            }
+            OnCallBack = null;
         }
 
     }

@@ -80,6 +80,11 @@ public class VoteMiddleByDressUp : MonoBehaviour
             {
                 cb();
             }
+            if (OnCallBack != null)
+            {
+                OnCallBack(true);
+            }
+            OnCallBack = null;
         }
 
     }

@@ -305,6 +305,36 @@ public class DressUpShowTests : GameTest
     }
 
     [Fact]
+    public void The_votes_score_cards_and_rank_call_back_what_Show_was_given_as_they_close()
+    {
+        Seed();
+        Go("MakeUp");
+        var got = new List<bool>();
+        var vote = VoteByMakeUp.CreateAlert();
+        vote.Show(got.Add);
+        vote.OnClickNext();
+        var dressVote = VoteByDressUp.CreateAlert();
+        dressVote.Show(got.Add);
+        dressVote.OnClickNext();
+        var card = VoteMiddle.CreateAlert();
+        card.Show(got.Add);
+        card.OnClickClose();
+        var dressCard = VoteMiddleByDressUp.CreateAlert();
+        dressCard.Show(got.Add);
+        dressCard.OnClickClose();
+        Assert.Equal(new[] { true, true, true, true }, got);
+        foreach (string page in new[] { "MakeUp", "DressUp" })
+        {
+            var rank = MyRank.CreateAlert();
+            rank.Show(got.Add);
+            HostLoop.Run(3.9f);
+            if (page == "MakeUp") rank.OnNoClick(); else rank.OnYesClick();
+            Arrive(page);
+        }
+        Assert.Equal(new[] { true, true, true, true, false, true }, got);
+    }
+
+    [Fact]
     public void A_board_of_the_top_20_without_the_player_row_still_offers_to_go_on()
     {
         Seed();
