@@ -318,15 +318,16 @@ public class MakeUpUi : CommonUIManager
 
         if (www.isDone)
         {
-            // The old sprite is destroyed first, then its texture. The second check reads
-            // icon.sprite again after that destroy.
+            // The old sprite is destroyed first, then its texture, which is read before that
+            // destroy.
+            Texture2D oldTex = icon && icon.sprite ? icon.sprite.texture : null;
             if (icon && icon.sprite)
             {
                 GameObject.DestroyImmediate(icon.sprite, false);
             }
-            if (icon && icon.sprite.texture)
+            if (oldTex)
             {
-                GameObject.DestroyImmediate(icon.sprite.texture, false);
+                GameObject.DestroyImmediate(oldTex, false);
             }
             Texture2D t2D = www.textureNonReadable;
             t2D.wrapMode = TextureWrapMode.Clamp;
