@@ -536,9 +536,10 @@ public class DressUpView : CommonViewManager {
         // ReadPixels reads from RenderTexture.active, so rt must be made active before this call.
         MainRole.Instance.roleTex.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         MainRole.Instance.roleTex.Apply();
-        // Detach the camera before releasing rt. Otherwise the camera would keep rendering into a
-        // texture that has been given back to the pool.
+        // Detach the camera and the active target before releasing rt. Otherwise rendering and
+        // pixel reads would keep using a texture that has been given back to the pool.
         camera.targetTexture = null;
+        RenderTexture.active = null;
         RenderTexture.ReleaseTemporary(rt);
         // UI comes back on in the same frame, so the hidden controls are not seen on screen.
         foreach (var ob in UIList) {

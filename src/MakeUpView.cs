@@ -650,9 +650,10 @@ public class MakeUpView : CommonViewManager
 		MainRole.Instance.roleTex.Apply();
 		MainRole.Instance.roleTxTex.ReadPixels(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), 0, 0);
 		MainRole.Instance.roleTxTex.Apply();
-		// The camera target is restored before the temporary texture is released, so the camera
-		// never renders into a released texture.
+		// The camera target and the active target are restored before the temporary texture is
+		// released, so nothing renders into or reads from a released texture.
 		cam.targetTexture = null;
+		RenderTexture.active = null;
 		RenderTexture.ReleaseTemporary(renderTex);
 		foreach (var item in UIList)
 		{
