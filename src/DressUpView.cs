@@ -24,7 +24,7 @@ public class DressUpView : CommonViewManager {
 
     public SpriteRenderer whiteBg;
 
-    private List<GameObject> _dressObjList;
+    private List<GameObject> _dressObjList = new List<GameObject>();
     public List<GameObject> UIList;
 
     public AudioClip bgMusic2;
@@ -61,7 +61,7 @@ public class DressUpView : CommonViewManager {
     /// <summary>
     /// Builds the character from MainRole.Instance.roleAssetPath under /DressUpView/CaracterObj. If
     /// that asset fails to load, nothing below runs and girlTrans keeps its inspector value, so
-    /// every click handler uses that object.
+    /// every click handler uses that object, with no outfit groups to switch.
     /// </summary>
     public override void PreLoad() {
         var girlObj = Resources.Load<Transform>(MainRole.Instance.roleAssetPath);
