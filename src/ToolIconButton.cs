@@ -131,6 +131,7 @@ public class ToolIconButton : MonoBehaviour,IPointerClickHandler
                 if (eventData.dragging)
                     return;
                 PluginManager.Instance.adsPlugin.ShowAd(2722);
+                PluginManager.Instance.OnAdsRemoveHandler -= AdsRemoveHadler;
                 PluginManager.Instance.OnAdsRemoveHandler += AdsRemoveHadler;
 
             }

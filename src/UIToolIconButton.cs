@@ -138,8 +138,9 @@ public class UIToolIconButton : MonoBehaviour
             else if (lockType == LockType.FullScreen && m_lockSpr.sprite == adUnlockSprite)
             {
                 PluginManager.Instance.adsPlugin.ShowAd(2722);
-                // This subscribes on every click and unsubscribes only when an interstitial event
-                // arrives, which also unlocks the icon.
+                // This subscribes once however often it is clicked, and unsubscribes only when an
+                // interstitial event arrives, which also unlocks the icon.
+                PluginManager.Instance.OnAdsRemoveHandler -= AdsRemoveHadler;
                 PluginManager.Instance.OnAdsRemoveHandler += AdsRemoveHadler;
             }
         }
@@ -190,6 +191,7 @@ public class UIToolIconButton : MonoBehaviour
             else if (lockType == LockType.FullScreen && m_lockSpr.sprite == adUnlockSprite)
             {
                 PluginManager.Instance.adsPlugin.ShowAd(2722);
+                PluginManager.Instance.OnAdsRemoveHandler -= AdsRemoveHadler;
                 PluginManager.Instance.OnAdsRemoveHandler += AdsRemoveHadler;
             }
         }
