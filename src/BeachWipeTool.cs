@@ -153,6 +153,8 @@ public class BeachWipeTool : MonoBehaviour
             Destroy(m_drag.GetComponent<Collider2D>());
             Destroy(m_drag);
             Messenger.DispatchEvent("EVENT_UIEVENT_SET_PROGRESS", 1f, string.Empty);
+            // The removed drag raises no end of drag, so its end handling runs now.
+            OnEndDragAction(drag);
         }
         else
         {

@@ -190,6 +190,10 @@ public class WipeTool : MonoBehaviour
                 Messenger.DispatchEvent("EVENT_UIEVENT_GIVE_PROGRESS", 1f);
             }
 
+            // The tool is done mid-drag and no end-of-drag event reaches it any more, so its end
+            // handling runs now.
+            OnEndDragAction(drag);
+
             // When the drag is kept, handlers are detached and this component disabled so later
             // drags neither paint nor report again.
             if (!isDeleteDrag)

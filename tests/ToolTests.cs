@@ -131,6 +131,7 @@ public class ToolTests : GameTest
         var swab = Tool<WipeTool>(1, 0);
         swab.painters = new[] { dirt };
         swab.CompleteProgress = 80;
+        swab.DragParticle = swab.gameObject.AddComponent<ParticleSystem>();
         var progress = new List<float>();
         int done = 0;
         swab.onProgress = progress.Add;
@@ -154,6 +155,8 @@ public class ToolTests : GameTest
         Assert.Equal(1, done);
         Assert.Equal(1f, progress.Last());
         Assert.Equal(progress.Count, Sent("EVENT_UIEVENT_SET_PROGRESS"));
+        Assert.Equal(2, Sent("EVENT_UIEVENT_END_PROGRESS"));
+        Assert.False(swab.DragParticle.isPlaying);
         Assert.Equal(Color.red, Px(dirt, 32, 32));
         Assert.Equal(0f, Px(dirt, 32, 63).a);
     }
@@ -165,7 +168,7 @@ public class ToolTests : GameTest
         var rake = Tool<BeachWipeTool>(1, 0);
         rake.painters = new[] { sand };
         rake.particle = rake.gameObject.AddComponent<ParticleSystem>();
-        Listen("BEACH_WIPE_ABOUT", "EVENT_UIEVENT_SET_PROGRESS");
+        Listen("BEACH_WIPE_ABOUT", "EVENT_UIEVENT_SET_PROGRESS", "EVENT_UIEVENT_END_PROGRESS");
         HostLoop.Frame();
 
         Press(1, 0);
@@ -183,6 +186,8 @@ public class ToolTests : GameTest
         Assert.Equal(1f, sand.canvasAlpha);
         Assert.Null(rake.GetComponent<Collider2D>());
         Assert.True(Sent("EVENT_UIEVENT_SET_PROGRESS") > 0);
+        Assert.Equal(1, Sent("EVENT_UIEVENT_END_PROGRESS"));
+        Assert.False(rake.particle.isPlaying);
     }
 
     [Fact]
