@@ -199,6 +199,7 @@ public class SpriteAddBubbleTool : MonoBehaviour
         // Each later bubble moves 0.001 further back in z, e.g. the tenth gets -0.009, which gives
         // a steady draw order.
         localPos += new Vector3(Random.Range(minDistance, maxDistance) * flagX, Random.Range(minDistance, maxDistance) * flagY, -m_Bubbles.Count * 0.001f);
+        bubble.localPosition = localPos;
 
         m_Bubbles.Add(bubble);
         curCount++;

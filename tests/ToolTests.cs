@@ -330,6 +330,8 @@ public class ToolTests : GameTest
         Release();
         HostLoop.Run(0.4f);
         Assert.Equal(new[] { 3, 3, 1 }, new[] { soap.bubbles.Count, counted, full });
+        Assert.All(soap.bubbles, b => Assert.InRange(Math.Abs(b.localPosition.y), 0.3f, 0.7f));
+        Assert.Equal(new[] { 0f, -0.001f, -0.002f }, soap.bubbles.Select(b => b.localPosition.z));
         Assert.False(body.enabled);
 
         rinse.bubbleTool = soap;
