@@ -192,10 +192,9 @@ public class SpriteAddBubbleTool : MonoBehaviour
         // z is set to zero in the parent's local space so the bubble sits on its parent's plane
         // and not at the tool's depth.
         localPos.z = 0;
-        // Random.value is never negative, so this comparison is nearly always true and the offset
-        // almost always points up and to the right.
-        var flagX = Random.value > 0 ? 1 : -1;
-        var flagY = Random.value > 0 ? 1 : -1;
+        // Each axis of the offset points either way with even odds.
+        var flagX = Random.value > 0.5f ? 1 : -1;
+        var flagY = Random.value > 0.5f ? 1 : -1;
         // Each later bubble moves 0.001 further back in z, e.g. the tenth gets -0.009, which gives
         // a steady draw order.
         localPos += new Vector3(Random.Range(minDistance, maxDistance) * flagX, Random.Range(minDistance, maxDistance) * flagY, -m_Bubbles.Count * 0.001f);

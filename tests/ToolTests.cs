@@ -321,7 +321,7 @@ public class ToolTests : GameTest
         soap.onComplete.AddListener(() => full++);
         var rinse = Tool<SpriteRemoveBubbleTool>(2, -1);
         rinse.TriggerPos = new List<Transform> { rinse.transform };
-        rinse.triggerRadius = 1;
+        rinse.triggerRadius = 2;
         HostLoop.Frame();
         Assert.False(body.enabled);
 
