@@ -91,6 +91,14 @@ public class FoamTool : BaseTool
                 tool.hand.gameObject.SetActive(false);
             });
             BaseTool.currentTool = null;
+            // A foam drag still in progress ends here, as a release would end it.
+            if (tool.m_isMouseMoved)
+            {
+                AudioManager.Instance.StopMusicByGUID(tool.m_dragingToolSoundId);
+                tool.m_dragingToolSoundId = null;
+                tool.m_isMouseMoved = false;
+                tool.m_OnToolEnd.Invoke();
+            }
 
             if (tool.tool_used_sprite != null)
                 tool.tool_default_Image.sprite = tool.m_tool_default_sprite;
