@@ -242,7 +242,6 @@ public class FoamTool : BaseTool
                 {
                     m_mousePressPos = Input.mousePosition;
                 }
-                m_OnToolStart.Invoke();
                 // start sound
                 if (startDragSound)
                 {
@@ -258,6 +257,7 @@ public class FoamTool : BaseTool
                 if (!m_isMouseMoved && Vector3.Distance(Input.mousePosition, m_mousePressPos) > 10.0f)
                 {
                     m_isMouseMoved = true;
+                    m_OnToolStart.Invoke();
                     // loop sound
                     if (dragingToolSound)
                     {
@@ -289,8 +289,7 @@ public class FoamTool : BaseTool
             }
             if (Input.GetMouseButtonUp(0))
             {
-                // A tap that never passed 10 pixels raises no end event, even though the press
-                // raised the start event.
+                // A tap that never passed 10 pixels started no drag, so it raises neither event.
                 if (m_isMouseMoved)
                 {
                     // soumd
