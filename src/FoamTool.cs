@@ -122,11 +122,11 @@ public class FoamTool : BaseTool
 
         if (!keepStatus)
         {
-            // Children already removed from the dictionary are still present until their scale
-            // tween destroys them, so they can get a second shrink tween and sound.
-            for (int i = 0; i < foamAddContainer.childCount; i++)
+            // Only foam still in the dictionary is shrunk: foam already removed is shrinking and
+            // its own tween destroys it.
+            foreach (var foam in foamsDictionary.Values)
             {
-                RemoveFoarmAnim(foamAddContainer.GetChild(i));
+                RemoveFoarmAnim(foam);
             }
 
             hand.DOKill();
