@@ -195,13 +195,17 @@ public class SpriteCollisionTriggerTool : MonoBehaviour
         }
 
         m_hoverCollider2D = null;
-        // Unlike the bubble tool, this also fires from OnDisable, when drag is null.
+        // Unlike the bubble tool, this also fires from OnDisable during a drag, when drag is null.
         m_onEndDrag.Invoke();
     }
 
     private void OnDisable()
     {
         m_isSendedHover = false;
-        OnEndDragAction(null);
+        // Only a drag in progress is ended; with none, no listener hears of a drop.
+        if (m_drag && m_drag.isDragging)
+        {
+            OnEndDragAction(null);
+        }
     }
 }
