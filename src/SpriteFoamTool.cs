@@ -199,10 +199,10 @@ public class SpriteFoamTool : MonoBehaviour
                         {
                             draggingTip.SetActive(false);
                         }
-                        // Returns at once so no further foam is added and no progress is reported
-                        // after completion; the tween back then triggers onComplete.
+                        // Leaves the loop at once so no further foam is added; progress is reported
+                        // once more below, and the tween back then triggers onComplete.
                         m_Drager.BackPosition();
-                        return;
+                        break;
                     }
                 }
 

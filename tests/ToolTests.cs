@@ -289,7 +289,7 @@ public class ToolTests : GameTest
         Press(1, -1);
         Sweep(0, -0.1f, 0.8f, 0.05f);
         Assert.Equal(3, box.childCount);
-        Assert.Equal(0.75f, progress.Max());
+        Assert.Equal(1f, progress.Max());
         Assert.Equal(0, soaped);
         HostLoop.Run(0.4f);
         Assert.Equal(1, soaped);
