@@ -20,6 +20,7 @@ public class SpriteDistanceTool : MonoBehaviour
     public Transform tips, draggingTips;
 
     public float tolerant = 0.1f;
+    private bool m_isArrived;
 
     [SerializeField]
     protected UnityEvent m_OnArrived = new UnityEvent();
@@ -37,17 +38,19 @@ public class SpriteDistanceTool : MonoBehaviour
 
     protected virtual void OnDragAction(SpriteDrag drag)
     {
-        // This runs on every drag step, so onArrived fires again each frame the target stays in
-        // range.
-        if (endPos && Vector2.Distance(endPos.position, m_drag.dragTarget.position) < tolerant)
+        // This runs on every drag step; onArrived fires only the first time in a drag that the
+        // target comes in range.
+        if (endPos && !m_isArrived && Vector2.Distance(endPos.position, m_drag.dragTarget.position) < tolerant)
         {
             //到达目的地
+            m_isArrived = true;
             m_OnArrived.Invoke();
         }
     }
 
     protected virtual void OnBeginDragAction(SpriteDrag drag)
     {
+        m_isArrived = false;
         // The renderer is only looked up when a usedSprite is set.
         if (usedSprite && !m_render)
         {
