@@ -147,5 +147,9 @@ public class SpriteScribbleTool : MonoBehaviour
         {
             AudioManager.Instance.StopMusicByPath(dragingToolSoundPath);
         }
+        if (draggingTip)
+        {
+            draggingTip.SetActive(false);
+        }
     }
 }
