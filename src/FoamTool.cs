@@ -91,6 +91,14 @@ public class FoamTool : BaseTool
                 tool.hand.gameObject.SetActive(false);
             });
             BaseTool.currentTool = null;
+            // A foam drag still in progress ends here, as a release would end it.
+            if (tool.m_isMouseMoved)
+            {
+                AudioManager.Instance.StopMusicByGUID(tool.m_dragingToolSoundId);
+                tool.m_dragingToolSoundId = null;
+                tool.m_isMouseMoved = false;
+                tool.m_OnToolEnd.Invoke();
+            }
 
             if (tool.tool_used_sprite != null)
                 tool.tool_default_Image.sprite = tool.m_tool_default_sprite;
@@ -114,11 +122,11 @@ public class FoamTool : BaseTool
 
         if (!keepStatus)
         {
-            // Children already removed from the dictionary are still present until their scale
-            // tween destroys them, so they can get a second shrink tween and sound.
-            for (int i = 0; i < foamAddContainer.childCount; i++)
+            // Only foam still in the dictionary is shrunk: foam already removed is shrinking and
+            // its own tween destroys it.
+            foreach (var foam in foamsDictionary.Values)
             {
-                RemoveFoarmAnim(foamAddContainer.GetChild(i));
+                RemoveFoarmAnim(foam);
             }
 
             hand.DOKill();
@@ -234,7 +242,6 @@ public class FoamTool : BaseTool
                 {
                     m_mousePressPos = Input.mousePosition;
                 }
-                m_OnToolStart.Invoke();
                 // start sound
                 if (startDragSound)
                 {
@@ -250,6 +257,7 @@ public class FoamTool : BaseTool
                 if (!m_isMouseMoved && Vector3.Distance(Input.mousePosition, m_mousePressPos) > 10.0f)
                 {
                     m_isMouseMoved = true;
+                    m_OnToolStart.Invoke();
                     // loop sound
                     if (dragingToolSound)
                     {
@@ -281,8 +289,7 @@ public class FoamTool : BaseTool
             }
             if (Input.GetMouseButtonUp(0))
             {
-                // A tap that never passed 10 pixels raises no end event, even though the press
-                // raised the start event.
+                // A tap that never passed 10 pixels started no drag, so it raises neither event.
                 if (m_isMouseMoved)
                 {
                     // soumd

@@ -131,6 +131,7 @@ public class ToolTests : GameTest
         var swab = Tool<WipeTool>(1, 0);
         swab.painters = new[] { dirt };
         swab.CompleteProgress = 80;
+        swab.DragParticle = swab.gameObject.AddComponent<ParticleSystem>();
         var progress = new List<float>();
         int done = 0;
         swab.onProgress = progress.Add;
@@ -154,6 +155,8 @@ public class ToolTests : GameTest
         Assert.Equal(1, done);
         Assert.Equal(1f, progress.Last());
         Assert.Equal(progress.Count, Sent("EVENT_UIEVENT_SET_PROGRESS"));
+        Assert.Equal(2, Sent("EVENT_UIEVENT_END_PROGRESS"));
+        Assert.False(swab.DragParticle.isPlaying);
         Assert.Equal(Color.red, Px(dirt, 32, 32));
         Assert.Equal(0f, Px(dirt, 32, 63).a);
     }
@@ -165,7 +168,7 @@ public class ToolTests : GameTest
         var rake = Tool<BeachWipeTool>(1, 0);
         rake.painters = new[] { sand };
         rake.particle = rake.gameObject.AddComponent<ParticleSystem>();
-        Listen("BEACH_WIPE_ABOUT", "EVENT_UIEVENT_SET_PROGRESS");
+        Listen("BEACH_WIPE_ABOUT", "EVENT_UIEVENT_SET_PROGRESS", "EVENT_UIEVENT_END_PROGRESS");
         HostLoop.Frame();
 
         Press(1, 0);
@@ -183,6 +186,8 @@ public class ToolTests : GameTest
         Assert.Equal(1f, sand.canvasAlpha);
         Assert.Null(rake.GetComponent<Collider2D>());
         Assert.True(Sent("EVENT_UIEVENT_SET_PROGRESS") > 0);
+        Assert.Equal(1, Sent("EVENT_UIEVENT_END_PROGRESS"));
+        Assert.False(rake.particle.isPlaying);
     }
 
     [Fact]
@@ -284,7 +289,7 @@ public class ToolTests : GameTest
         Press(1, -1);
         Sweep(0, -0.1f, 0.8f, 0.05f);
         Assert.Equal(3, box.childCount);
-        Assert.Equal(0.75f, progress.Max());
+        Assert.Equal(1f, progress.Max());
         Assert.Equal(0, soaped);
         HostLoop.Run(0.4f);
         Assert.Equal(1, soaped);
@@ -316,7 +321,7 @@ public class ToolTests : GameTest
         soap.onComplete.AddListener(() => full++);
         var rinse = Tool<SpriteRemoveBubbleTool>(2, -1);
         rinse.TriggerPos = new List<Transform> { rinse.transform };
-        rinse.triggerRadius = 1;
+        rinse.triggerRadius = 2;
         HostLoop.Frame();
         Assert.False(body.enabled);
 
@@ -325,6 +330,8 @@ public class ToolTests : GameTest
         Release();
         HostLoop.Run(0.4f);
         Assert.Equal(new[] { 3, 3, 1 }, new[] { soap.bubbles.Count, counted, full });
+        Assert.All(soap.bubbles, b => Assert.InRange(Math.Abs(b.localPosition.y), 0.3f, 0.7f));
+        Assert.Equal(new[] { 0f, -0.001f, -0.002f }, soap.bubbles.Select(b => b.localPosition.z));
         Assert.False(body.enabled);
 
         rinse.bubbleTool = soap;
