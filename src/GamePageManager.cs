@@ -97,7 +97,7 @@ public abstract class GamePageManager : BasePageManager {
                 NewBlockLayer.Show(Color.black, false, () => {
                     RemoveNativeBlack();
                     Debug.LogError("===============================================================Y28");
-                    if (!PluginManager.Instance.adsPlugin.ShowAd(2722)) {
+                    if (!PluginManager.Instance.adsPlugin.ShowAd((int)AdType.AdTypeInterstitialAds)) {
                         Debug.LogError("===============================================================Y29");
                         NewBlockLayer.Remove();
                         if (cb != null) {
