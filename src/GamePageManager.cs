@@ -90,8 +90,8 @@ public abstract class GamePageManager : BasePageManager {
     /// block layer and loading screen when the ad closes.
     /// </summary>
     public void OnCandyAds(Action cb = null) {
-        int cdas = PlayerPrefs.GetInt("candyAd", 0);
-        if (cdas == 1) {
+        int candyAd = PlayerPrefs.GetInt("candyAd", 0);
+        if (candyAd == 1) {
             if (!PluginManager.Instance.IsAdRemovedByIAP) {
                 Debug.LogError("===============================================================Y27");
                 NewBlockLayer.Show(Color.black, false, () => {
