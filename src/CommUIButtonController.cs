@@ -28,7 +28,7 @@ public class CommUIButtonController : MonoBehaviour {
 			// Only a YES answer spawns the Loading prefab, with HomePage as its next scene.
 			if(value)
 			{
-				Loading loading = (Loading)GameObject.Instantiate(Resources.Load<Loading>("Loading"));
+				Loading loading = GameObject.Instantiate(Resources.Load<Loading>("Loading"));
 				loading.nextScene = "HomePage";
 			}
 			});
@@ -44,7 +44,7 @@ public class CommUIButtonController : MonoBehaviour {
 		alert.Show(value =>{
 			if(value)
 			{
-				Loading loading = (Loading)GameObject.Instantiate(Resources.Load<Loading>("Loading"));
+				Loading loading = GameObject.Instantiate(Resources.Load<Loading>("Loading"));
 				loading.nextScene = "Map";
 			}
 		});

@@ -52,7 +52,7 @@ public class HomeUI : MonoBehaviour
 	public void OnClickShop()
 	{
 		AudioManager.Instance.PlaySoundEffect("UI/button36", 1, 0);
-		Transform shop =(Transform)Instantiate(Resources.Load<Transform>("IapPopUp"));
+		Transform shop = Instantiate(Resources.Load<Transform>("IapPopUp"));
 		shop.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
 		shop.localScale = Vector3.one;
 		shop.localPosition = Vector3.zero;
@@ -83,7 +83,7 @@ public class HomeUI : MonoBehaviour
 		AudioManager.Instance.PlaySoundEffect("UI/button36", 1, 0);
 		// Like the shop, the popup is parented to the object tagged "Canvas" and reset to unit
 		// scale at the origin.
-		RateUsPopUp popUp =(RateUsPopUp) Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
+		RateUsPopUp popUp = Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
 		popUp.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
 		popUp.transform.localScale = Vector3.one;
 		popUp.transform.localPosition = Vector3.zero;

@@ -74,7 +74,7 @@ public class HomeView : CommonViewManager
     /// </summary>
     private IEnumerator RotateBySelf()
     {
-        Transform cloneTrans = (Transform)Instantiate(_myL[_myL.Count - 1]);
+        Transform cloneTrans = Instantiate(_myL[_myL.Count - 1]);
         cloneTrans.name = _myL[_myL.Count - 1].name;
         cloneTrans.parent = rootTrans;
         cloneTrans.localPosition = qEnPos;
@@ -199,7 +199,7 @@ public class HomeView : CommonViewManager
 	/// </summary>
 	private void NextScene(string sceneName, float time)
 	{
-		Loading load = (Loading) Instantiate(Resources.Load<Loading>("Loading"));
+		Loading load = Instantiate(Resources.Load<Loading>("Loading"));
 		load.nextScene = sceneName;
 		load.delay = time;
 	}

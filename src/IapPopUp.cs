@@ -264,7 +264,7 @@ public class IapPopUp : MonoBehaviour
             container.DOScale(Vector3.zero, 0.5f).SetEase(Ease.InBack);
             mask.DOFade(0f, 0.3f).SetDelay(0.4f)
                 .OnComplete(()=>{
-                    Transform obj = Instantiate( Resources.Load<Transform>("IapPopUp") ) as Transform;//Store popup.
+                    Transform obj = Instantiate( Resources.Load<Transform>("IapPopUp") );//Store popup.
                     obj.SetParent( GameObject.FindGameObjectWithTag("Canvas").transform );
                     obj.localScale = Vector3.one;
                     obj.localPosition = Vector3.zero;

@@ -100,7 +100,7 @@ public class LevelSelectPopup : MonoBehaviour {
         container.DOScale(0f, 0.5f).SetEase(Ease.InBack);
         yield return mask.DOFade(0f, 0.3f).SetDelay(0.3f).WaitForCompletion();
 
-        Loading loading = Instantiate(Resources.Load<Loading>("Loading")) as Loading;
+        Instantiate(Resources.Load<Loading>("Loading"));
     }
 
     
@@ -110,7 +110,7 @@ public class LevelSelectPopup : MonoBehaviour {
         RectTransform prefab = Resources.Load<RectTransform>("LevelSelectPopup");
         if (prefab)
         {
-            RectTransform instance = Instantiate(prefab) as RectTransform;
+            RectTransform instance = Instantiate(prefab);
             instance.SetParent(GameObject.Find("/Canvas").transform);
             instance.localScale = Vector3.one;
             instance.localPosition = Vector3.zero;
