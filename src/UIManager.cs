@@ -42,15 +42,13 @@ public class UIManager : MonoBehaviour
 			return;
 		}
 		UIButtonDown uibuttonDown = trans.GetComponent<UIButtonDown>();
-		bool flag = uibuttonDown == null;
-		if (flag)
+		if (uibuttonDown == null)
 		{
 			uibuttonDown = trans.gameObject.AddComponent<UIButtonDown>();
 		}
 		if (needUITouchScale)
 		{
-			bool flag2 = trans.GetComponent<UITouchScale>() == null;
-			if (flag2)
+			if (trans.GetComponent<UITouchScale>() == null)
 			{
 				trans.gameObject.AddComponent<UITouchScale>();
 			}
@@ -59,8 +57,7 @@ public class UIManager : MonoBehaviour
 		// button that is removed and then added again would no longer bounce.
 		if (needUITouchScale)
 		{
-			bool flag3 = trans.GetComponent<UITouchScale>() != null;
-			if (flag3)
+			if (trans.GetComponent<UITouchScale>() != null)
 			{
 				trans.GetComponent<UITouchScale>().enabled = true;
 			}
@@ -89,8 +86,7 @@ public class UIManager : MonoBehaviour
 			return;
 		}
 		// The bounce is only disabled here, not destroyed, so AddButtonClick can enable it again.
-		bool flag = trans.GetComponent<UITouchScale>() != null;
-		if (flag)
+		if (trans.GetComponent<UITouchScale>() != null)
 		{
 			trans.gameObject.GetComponent<UITouchScale>().enabled = false;
 		}
@@ -131,13 +127,11 @@ public class UIManager : MonoBehaviour
 			return;
 		}
 		EventTrigger eventTrigger = btn.GetComponent<EventTrigger>();
-		bool flag = eventTrigger == null;
-		if (flag)
+		if (eventTrigger == null)
 		{
 			eventTrigger = btn.gameObject.AddComponent<EventTrigger>();
 		}
-		bool flag2 = eventTrigger.triggers == null;
-		if (flag2)
+		if (eventTrigger.triggers == null)
 		{
 			eventTrigger.triggers = new List<EventTrigger.Entry>();
 		}
@@ -155,8 +149,7 @@ public class UIManager : MonoBehaviour
 			return;
 		}
 		EventTrigger component = btn.GetComponent<EventTrigger>();
-		bool flag = component != null;
-		if (flag)
+		if (component != null)
 		{
 			component.triggers.Clear();
 		}
@@ -196,8 +189,7 @@ public class UIManager : MonoBehaviour
 	/// </summary>
 	protected virtual void CheckPlaySound()
 	{
-		bool flag = this._clickTimes == 0;
-		if (flag)
+		if (this._clickTimes == 0)
 		{
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			sb.Append("common/");
