@@ -199,6 +199,6 @@ public class UIManager : MonoBehaviour
 		}
 		this._clickTimes++;
 		// The counter cycles 0, 1, 2.
-		this._clickTimes = (this._clickTimes == 3) ? 0 : this._clickTimes;
+		this._clickTimes = (this._clickTimes == SOUND_INTERVAL) ? 0 : this._clickTimes;
 	}
 }
