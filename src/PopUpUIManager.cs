@@ -49,9 +49,9 @@ public class PopUpUIManager : UIManager
         Mask.color = color;
         SoundManager.PlayOneShot("UI/Lock On Button", 0);
 
-        var mScale = Mask.DOFade(0.6f, 0.25f);
+        Mask.DOFade(0.6f, 0.25f);
         // The 0.2s delay lets the 0.25s mask fade mostly finish before the pop-up grows.
-        var mShow = PopUp.DOScale(1, 0.3f).SetEase(Ease.OutBack).SetDelay(0.2f);
+        PopUp.DOScale(1, 0.3f).SetEase(Ease.OutBack).SetDelay(0.2f);
     }
 
     protected override void addListener()
@@ -86,9 +86,9 @@ public class PopUpUIManager : UIManager
 
         // Order on close: pop-up shrinks, then the mask fades, then the window is destroyed and
         // the callback runs.
-        var mShow = PopUp.DOScale(Vector3.zero, 0.3f).SetEase(Ease.OutBack).SetDelay(0.2f).OnComplete(() =>
+        PopUp.DOScale(Vector3.zero, 0.3f).SetEase(Ease.OutBack).SetDelay(0.2f).OnComplete(() =>
         {
-            var mScale = Mask.DOFade(0, 0.3f).OnComplete(() =>
+            Mask.DOFade(0, 0.3f).OnComplete(() =>
             {
                 Messenger.DispatchEvent("CAMERA_END");
                 Destroy(gameObject);
