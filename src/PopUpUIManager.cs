@@ -56,20 +56,20 @@ public class PopUpUIManager : UIManager
 
     protected override void addListener()
     {
-        AddButtonClick(ConfirmBtn, Confrim, string.Empty);
+        AddButtonClick(ConfirmBtn, Confirm, string.Empty);
         AddButtonClick(CancelBtn, Cancel, string.Empty);
         AddButtonClick(CloseBtn, Close, string.Empty);
     }
 
     protected override void removeListener()
     {
-        removeButtonClick(ConfirmBtn, Confrim);
+        removeButtonClick(ConfirmBtn, Confirm);
         removeButtonClick(CancelBtn, Cancel);
         removeButtonClick(CloseBtn, Close);
     }
 
     //确认
-    protected virtual void Confrim()
+    protected virtual void Confirm()
     {
         Close();
     }
