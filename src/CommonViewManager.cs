@@ -515,7 +515,7 @@ public class CommonViewManager : MonoBehaviour
         /// <summary>
         /// 除选中的工具外其它工具锁定
         /// </summary>
-        public void LockToolsExcptOne(List<Transform> targetTransList, Transform targetTrans)
+        public void LockToolsExceptOne(List<Transform> targetTransList, Transform targetTrans)
         {
             // The kept tool is not re-enabled here, only left as it is; a null kept tool locks
             // nothing.
@@ -570,7 +570,7 @@ public class CommonViewManager : MonoBehaviour
             }
         }
 
-        public void DragLister(Transform targetTrans, Action  cb1=null, Action cb2 = null)
+        public void DragListener(Transform targetTrans, Action  cb1=null, Action cb2 = null)
         {
             if (targetTrans==null)
             {
@@ -634,14 +634,14 @@ public class CommonViewManager : MonoBehaviour
             };
         }
 
-        public void ToolAddLister(Transform targetTrans, Action<Transform> cb)
+        public void ToolAddListener(Transform targetTrans, Action<Transform> cb)
         {
             if (targetTrans!=null)
             {
                 SpriteDrag drag = targetTrans.GetComponent<SpriteDrag>();
                 if (drag!=null)
                 {
-                    // Handlers stack as in DragLister; cb receives the transform of the object the
+                    // Handlers stack as in DragListener; cb receives the transform of the object the
                     // drag reports.
                     drag.OnDragAction += (obj) =>
                     {
@@ -661,7 +661,7 @@ public class CommonViewManager : MonoBehaviour
         /// <param name="colliderTrans">目标区域</param>
         /// <param name="colliderName">目标区域碰撞体名字</param>
         /// <param name="trigger">碰撞到目标</param>
-        public void ToolDoLister(Transform trans, Transform colliderTrans, string colliderName, ref bool trigger, ref Transform selectTrans)
+        public void ToolDoListener(Transform trans, Transform colliderTrans, string colliderName, ref bool trigger, ref Transform selectTrans)
         {
             // The ray starts at the tool and points away from colliderTrans, so the named target
             // is hit mostly when the tool's position already lies inside it; Physics2D reports
@@ -692,7 +692,7 @@ public class CommonViewManager : MonoBehaviour
         /// <param name="colliderTrans">目标区域</param>
         /// <param name="colliderName">目标区域碰撞体名字</param>
         /// <param name="trigger">碰撞到目标</param>
-        public void ToolDoListerByOnly(Transform trans, Transform colliderTrans, string colliderName, ref bool trigger, ref Transform selectTrans)
+        public void ToolDoListenerByOnly(Transform trans, Transform colliderTrans, string colliderName, ref bool trigger, ref Transform selectTrans)
         {
             // A null target reports no hit and leaves selectTrans unchanged.
             if (colliderTrans==null)
@@ -720,7 +720,7 @@ public class CommonViewManager : MonoBehaviour
             }
 
             trigger = state == 1;
-            // Unlike ToolDoLister, this stores the target, not the tool.
+            // Unlike ToolDoListener, this stores the target, not the tool.
             selectTrans = state == 1 ? colliderTrans : null;
         }
 
@@ -761,9 +761,9 @@ public class CommonViewManager : MonoBehaviour
                 // the foreach variable is shared by all iterations.
                 var current = ts;
                 // Picking any tool locks the rest, and tweening it back unlocks the whole list.
-                DragLister(current, () =>
+                DragListener(current, () =>
                     {
-                        LockToolsExcptOne(targetTransList, current);
+                        LockToolsExceptOne(targetTransList, current);
                     },
                     () =>
                     {
@@ -783,13 +783,13 @@ public class CommonViewManager : MonoBehaviour
             }
             // Only targetTrrans gets listeners; cb1 runs before the others are locked, and cb2
             // runs on tween back without unlocking anything.
-            DragLister(targetTrrans, () =>
+            DragListener(targetTrrans, () =>
             {
                 if (cb1!=null)
                 {
                     cb1();
                 }
-                LockToolsExcptOne(targetTransList, targetTrrans);
+                LockToolsExceptOne(targetTransList, targetTrrans);
             },cb2);
         }
 
