@@ -169,25 +169,25 @@ public class CommonViewManager : MonoBehaviour
         }
 
         /// <summary>
-        /// With isDarg true every sprite in the list is enabled, onlyOne included; with false every
+        /// With isDrag true every sprite in the list is enabled, onlyOne included; with false every
         /// sprite but onlyOne is disabled and onlyOne is left as it was. Each sprite needs both a
         /// SpriteDrag and a BoxCollider2D.
         /// </summary>
-        public void SetDragEable(List<SpriteRenderer> sprList, SpriteRenderer onlyOne, bool isDarg)
+        public void SetDragEnable(List<SpriteRenderer> sprList, SpriteRenderer onlyOne, bool isDrag)
         {
             foreach (var spr in sprList)
             {
-                if (isDarg)
+                if (isDrag)
                 {
-                    spr.gameObject.GetComponent<SpriteDrag>().enabled = isDarg;
-                    spr.gameObject.GetComponent<BoxCollider2D>().enabled = isDarg;
+                    spr.gameObject.GetComponent<SpriteDrag>().enabled = isDrag;
+                    spr.gameObject.GetComponent<BoxCollider2D>().enabled = isDrag;
                 }
                 else
                 {
                     if (spr!=onlyOne)
                     {
-                        spr.gameObject.GetComponent<SpriteDrag>().enabled = isDarg;
-                        spr.gameObject.GetComponent<BoxCollider2D>().enabled = isDarg;
+                        spr.gameObject.GetComponent<SpriteDrag>().enabled = isDrag;
+                        spr.gameObject.GetComponent<BoxCollider2D>().enabled = isDrag;
                     }
                 }
             }
@@ -775,21 +775,21 @@ public class CommonViewManager : MonoBehaviour
         /// <summary>
         /// 工具单次循环 （不相同）
         /// </summary>
-        public void LocalByDifOne(List<Transform> targetTransList, Transform targetTrrans, Action cb1 = null, Action cb2 = null)
+        public void LocalByDifOne(List<Transform> targetTransList, Transform targetTrans, Action cb1 = null, Action cb2 = null)
         {
             if (targetTransList == null || targetTransList.Count <= 0)
             {
                 return;
             }
-            // Only targetTrrans gets listeners; cb1 runs before the others are locked, and cb2
+            // Only targetTrans gets listeners; cb1 runs before the others are locked, and cb2
             // runs on tween back without unlocking anything.
-            DragListener(targetTrrans, () =>
+            DragListener(targetTrans, () =>
             {
                 if (cb1!=null)
                 {
                     cb1();
                 }
-                LockToolsExceptOne(targetTransList, targetTrrans);
+                LockToolsExceptOne(targetTransList, targetTrans);
             },cb2);
         }
 
