@@ -31,15 +31,15 @@ public class MapView : CommonViewManager
 
 	private List<Transform> rotList;
 
-	private bool _loadCompelete;
+	private bool _loadComplete;
 
 	private bool _wClose = true;
 
-	private bool _aotoMove = true;
+	private bool _autoMove = true;
 
 	private bool _fingerMove = true;
 
-	private bool m_isFigerCompelete;
+	private bool m_isFingerComplete;
 
 	private Vector3 m_startFingerPos;
 
@@ -55,11 +55,11 @@ public class MapView : CommonViewManager
 	{
 		// StartUp runs once; later calls return here so the ring list and the intro spin are not
 		// set up twice.
-		if (this._loadCompelete)
+		if (this._loadComplete)
 		{
 			return;
 		}
-		this._loadCompelete = true;
+		this._loadComplete = true;
 		// Update is blocked during the intro spin so swipes and taps cannot start a second
 		// rotation mid-tween.
 		MainRole.Instance.canUpdate = false;
@@ -81,7 +81,7 @@ public class MapView : CommonViewManager
 					base.StartCoroutine(this.RotateBySelf(Dir.Right, delegate
 					{
 						this.RORLMoveByFinger();
-						this._aotoMove = false;
+						this._autoMove = false;
 						// Input is re-enabled only if no map window opened during the spin;
 						// otherwise OnMapWindowClose re-enables it.
 						if (this._wClose)
@@ -188,7 +188,7 @@ public class MapView : CommonViewManager
 	{
 		// Swipes are ignored until the rotation started by the previous swipe reports back through
 		// its callback.
-		if (this.m_isFigerCompelete)
+		if (this.m_isFingerComplete)
 		{
 			return;
 		}
@@ -217,14 +217,14 @@ public class MapView : CommonViewManager
 				// a 40 px horizontal move with 10 px vertical qualifies.
 				if (deltaX > deltaY && deltaX > 30f)
 				{
-					this.m_isFigerCompelete = true;
+					this.m_isFingerComplete = true;
 					this._fingerMove = false;
 					// Dragging left (start x greater than end x) turns the ring right.
 					if (this.m_startFingerPos.x - this.m_endFingerPos.x > 30f)
 					{
 						base.StartCoroutine(this.RotateBySelf(Dir.Right, delegate
 						{
-							this.m_isFigerCompelete = false;
+							this.m_isFingerComplete = false;
 							this.m_startFingerPos = Vector3.zero;
 							this.m_endFingerPos = this.m_startFingerPos;
 						}));
@@ -233,7 +233,7 @@ public class MapView : CommonViewManager
 					{
 						base.StartCoroutine(this.RotateBySelf(Dir.Left, delegate
 						{
-							this.m_isFigerCompelete = false;
+							this.m_isFingerComplete = false;
 							this.m_startFingerPos = Vector3.zero;
 							this.m_endFingerPos = this.m_startFingerPos;
 						}));
@@ -243,12 +243,12 @@ public class MapView : CommonViewManager
 		}
 	}
 
-	private void CheakClickLv(string cheackName)
+	private void CheckClickLv(string checkName)
 	{
-		MainRole.Instance.roleAssetPath = cheackName;
+		MainRole.Instance.roleAssetPath = checkName;
 		this._fingerMove = false;
 		NameController.CreateAlert().Show(null);
-		Debug.LogError("cheackName:" + cheackName);
+		Debug.LogError("cheackName:" + checkName);
 	}
 
 	private IEnumerator GoToNextScene(string sceneName)
@@ -306,7 +306,7 @@ public class MapView : CommonViewManager
 		s.OnComplete(delegate
 		{
 			ob.transform.Find("fg").GetComponent<SpriteRenderer>().DOFade(1f, 0.2f);
-			this.CheakClickLv(ob.name);
+			this.CheckClickLv(ob.name);
 		});
 	}
 
@@ -394,7 +394,7 @@ public class MapView : CommonViewManager
 		this._wClose = true;
 		// While the intro spin is still running, input stays off; the spin's final callback turns
 		// it back on.
-		if (!this._aotoMove)
+		if (!this._autoMove)
 		{
 			MainRole.Instance.canUpdate = true;
 		}
