@@ -33,7 +33,7 @@ public class MapView : CommonViewManager
 
 	private bool _loadComplete;
 
-	private bool _wClose = true;
+	private bool _windowClosed = true;
 
 	private bool _autoMove = true;
 
@@ -84,7 +84,7 @@ public class MapView : CommonViewManager
 						this._autoMove = false;
 						// Input is re-enabled only if no map window opened during the spin;
 						// otherwise OnMapWindowClose re-enables it.
-						if (this._wClose)
+						if (this._windowClosed)
 						{
 							MainRole.Instance.canUpdate = true;
 						}
@@ -386,12 +386,12 @@ public class MapView : CommonViewManager
 	private void OnMapWindowOpen()
 	{
 		MainRole.Instance.canUpdate = false;
-		this._wClose = false;
+		this._windowClosed = false;
 	}
 
 	private void OnMapWindowClose()
 	{
-		this._wClose = true;
+		this._windowClosed = true;
 		// While the intro spin is still running, input stays off; the spin's final callback turns
 		// it back on.
 		if (!this._autoMove)
