@@ -15,7 +15,7 @@ public class HomeView : CommonViewManager
 	bool m_isPlay = true;
     private bool _isStart;  //是否载入home界面
     private List<Transform> _myL;
-    private int qLyaer = 1;
+    private int qLayer = 1;
     private Vector3 qEnPos = new Vector3(-4.8f, 1.7f, 0f);
     private Vector3 qDePos = new Vector3(3f, 2f, 0f);
 	private string[] m_girlName = new string[]{
@@ -79,7 +79,7 @@ public class HomeView : CommonViewManager
         cloneTrans.parent = rootTrans;
         cloneTrans.localPosition = qEnPos;
         cloneTrans.localScale = Vector3.one * 1.7f;
-        cloneTrans.GetComponent<SpriteRenderer>().sortingOrder = qLyaer;
+        cloneTrans.GetComponent<SpriteRenderer>().sortingOrder = qLayer;
         cloneTrans.GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 1.0f, 0f);
         _myL.Insert(0, cloneTrans);
 
@@ -96,7 +96,7 @@ public class HomeView : CommonViewManager
             mLayerL.Add(_myL[i].GetComponent<SpriteRenderer>().sortingOrder);
         }
         mPosL.Add(qDePos);
-        mLayerL.Add(qLyaer);
+        mLayerL.Add(qLayer);
         for (int i = 0; i < _myL.Count; i++)
         {
             _myL[i].GetComponent<SpriteRenderer>().sortingOrder = mLayerL[i];
