@@ -14,7 +14,7 @@ public class HomeView : CommonViewManager
 	public float speed;
 	bool m_isPlay = true;
     private bool _isStart;  //是否载入home界面
-    private List<Transform> _myL;
+    private List<Transform> _queue;
     private int qLayer = 1;
     private Vector3 qEnPos = new Vector3(-4.8f, 1.7f, 0f);
     private Vector3 qDePos = new Vector3(3f, 2f, 0f);
@@ -58,13 +58,13 @@ public class HomeView : CommonViewManager
 
     private void InitQueue()
     {
-        _myL = new List<Transform>();
-        _myL.Clear();
-        _myL.Add(p1Trans);
-        _myL.Add(p2Trans);
-        _myL.Add(p3Trans);
-        _myL.Add(p4Trans);
-        _myL.Add(p5Trans);
+        _queue = new List<Transform>();
+        _queue.Clear();
+        _queue.Add(p1Trans);
+        _queue.Add(p2Trans);
+        _queue.Add(p3Trans);
+        _queue.Add(p4Trans);
+        _queue.Add(p5Trans);
     }
 
     /// <summary>
@@ -74,14 +74,14 @@ public class HomeView : CommonViewManager
     /// </summary>
     private IEnumerator RotateBySelf()
     {
-        Transform cloneTrans = Instantiate(_myL[_myL.Count - 1]);
-        cloneTrans.name = _myL[_myL.Count - 1].name;
+        Transform cloneTrans = Instantiate(_queue[_queue.Count - 1]);
+        cloneTrans.name = _queue[_queue.Count - 1].name;
         cloneTrans.parent = rootTrans;
         cloneTrans.localPosition = qEnPos;
         cloneTrans.localScale = Vector3.one * 1.7f;
         cloneTrans.GetComponent<SpriteRenderer>().sortingOrder = qLayer;
         cloneTrans.GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 1.0f, 0f);
-        _myL.Insert(0, cloneTrans);
+        _queue.Insert(0, cloneTrans);
 
         List<Vector3> mPosL = new List<Vector3>();
         mPosL.Clear();
@@ -90,47 +90,47 @@ public class HomeView : CommonViewManager
 
         // Slots are gathered from index 1 onward, so item i receives the position and layer that
         // item i+1 had before the step.
-        for (int i = 1; i < _myL.Count; i++)
+        for (int i = 1; i < _queue.Count; i++)
         {
-            mPosL.Add(_myL[i].localPosition);
-            mLayerL.Add(_myL[i].GetComponent<SpriteRenderer>().sortingOrder);
+            mPosL.Add(_queue[i].localPosition);
+            mLayerL.Add(_queue[i].GetComponent<SpriteRenderer>().sortingOrder);
         }
         mPosL.Add(qDePos);
         mLayerL.Add(qLayer);
-        for (int i = 0; i < _myL.Count; i++)
+        for (int i = 0; i < _queue.Count; i++)
         {
-            _myL[i].GetComponent<SpriteRenderer>().sortingOrder = mLayerL[i];
-            _myL[i].DOLocalMove(mPosL[i], speed).SetEase(Ease.InCirc);
+            _queue[i].GetComponent<SpriteRenderer>().sortingOrder = mLayerL[i];
+            _queue[i].DOLocalMove(mPosL[i], speed).SetEase(Ease.InCirc);
             if (i == 0)
             {
-                _myL[i].GetComponent<SpriteRenderer>().DOFade(1, speed);
+                _queue[i].GetComponent<SpriteRenderer>().DOFade(1, speed);
             }
-            if (i == _myL.Count - 1)
+            if (i == _queue.Count - 1)
             {
-                _myL[i].GetComponent<SpriteRenderer>().DOFade(0, speed);
+                _queue[i].GetComponent<SpriteRenderer>().DOFade(0, speed);
             }
-            _myL[i].Find("fg").GetComponent<SpriteRenderer>().sortingOrder = _myL[i].GetComponent<SpriteRenderer>().sortingOrder;
+            _queue[i].Find("fg").GetComponent<SpriteRenderer>().sortingOrder = _queue[i].GetComponent<SpriteRenderer>().sortingOrder;
             // Sorting order 5 is treated as the front slot. That item plays the camera sound,
             // shows its "fg" overlay, grows to 1.8 and moves down to y -0.5.
-            if (_myL[i].GetComponent<SpriteRenderer>().sortingOrder == 5)
+            if (_queue[i].GetComponent<SpriteRenderer>().sortingOrder == 5)
             {
                 AudioManager.Instance.PlaySoundEffect("OTH/Camera 2", 1, 0);
-                _myL[i].Find("fg").GetComponent<SpriteRenderer>().DOFade(1, speed);
-                _myL[i].DOScale(new Vector3(1.8f, 1.8f, 1f), speed);
-                _myL[i].DOLocalMoveY(-0.5f, speed);
+                _queue[i].Find("fg").GetComponent<SpriteRenderer>().DOFade(1, speed);
+                _queue[i].DOScale(new Vector3(1.8f, 1.8f, 1f), speed);
+                _queue[i].DOLocalMoveY(-0.5f, speed);
             }
             else
             {
-                _myL[i].DOScale(new Vector3(1.7f, 1.7f, 1f), speed);
-                _myL[i].Find("fg").GetComponent<SpriteRenderer>().DOFade(0, speed);
+                _queue[i].DOScale(new Vector3(1.7f, 1.7f, 1f), speed);
+                _queue[i].Find("fg").GetComponent<SpriteRenderer>().DOFade(0, speed);
             }
         }
 
         // The 0.3 s margin after the tweens lets them finish before the faded-out item is
         // destroyed.
         yield return new WaitForSeconds(speed + 0.3f);
-        Transform t = _myL[_myL.Count - 1];
-        _myL.Remove(t);
+        Transform t = _queue[_queue.Count - 1];
+        _queue.Remove(t);
         DestroyImmediate(t.gameObject);
         t = null;
         // The step restarts itself forever. Only StopAllCoroutines, called from the play handlers,
