@@ -27,7 +27,7 @@ public class MapUi : MonoBehaviour {
 
     private bool m_isShow;
     private bool m_canClick = true;
-    private bool m_flag;
+    private bool m_isMusicOn;
     /// <summary>
     /// Editor-placed positions are captured first as the open layout, then every button is stacked
     /// on the menu button so the menu starts closed.
@@ -168,8 +168,8 @@ public class MapUi : MonoBehaviour {
     {
         // A missing "audio" key counts as sound on (default 1); any value other than 1 counts as
         // off.
-        m_flag = PlayerPrefs.GetInt("audio", 1) == 1;
-        if (m_flag)
+        m_isMusicOn = PlayerPrefs.GetInt("audio", 1) == 1;
+        if (m_isMusicOn)
         {
             btnMusicOff.gameObject.SetActive(false);
             btnMusic.gameObject.SetActive(true);
@@ -182,7 +182,7 @@ public class MapUi : MonoBehaviour {
     }
 
     /// <summary>
-    /// Here flag true means mute: it stores 0 and sets volume 0, the reverse of m_flag's meaning.
+    /// Here flag true means mute: it stores 0 and sets volume 0, the reverse of m_isMusicOn.
     /// </summary>
     private void OnAudioChange(bool flag)
     {
@@ -251,9 +251,9 @@ public class MapUi : MonoBehaviour {
         AudioManager.Instance.PlaySoundEffect("UI/button36");
         // Toggles the value last read by MusicShow, which ShowBtn calls, so it reflects the saved
         // setting once the menu has opened.
-        m_flag = !m_flag;
-        PlayerPrefs.SetInt("audio", m_flag ? 1 : 0);
-        AudioListener.volume = m_flag ? 1 : 0;
+        m_isMusicOn = !m_isMusicOn;
+        PlayerPrefs.SetInt("audio", m_isMusicOn ? 1 : 0);
+        AudioListener.volume = m_isMusicOn ? 1 : 0;
         PlayerPrefs.Save();
         MusicShow();
     }
