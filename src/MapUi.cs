@@ -205,11 +205,11 @@ public class MapUi : MonoBehaviour {
         }
         // Squash-and-stretch bounce around scale 1: (1.05, 0.95) for 0.15s, (0.95, 1.05) for 0.2s,
         // then back to (1, 1) for 0.15s, 0.5s in total.
-        float width = 1;
+        float scale = 1;
         var seq = DOTween.Sequence();
-        seq.Append(btnMenu.transform.DOScale(new Vector3(width + 0.05f, width - 0.05f, 1), 0.15f));
-        seq.Append(btnMenu.transform.DOScale(new Vector3(width - 0.05f, width + 0.05f, 1), 0.2f));
-        seq.Append(btnMenu.transform.DOScale(new Vector3(width, width, 1), 0.15f));
+        seq.Append(btnMenu.transform.DOScale(new Vector3(scale + 0.05f, scale - 0.05f, 1), 0.15f));
+        seq.Append(btnMenu.transform.DOScale(new Vector3(scale - 0.05f, scale + 0.05f, 1), 0.2f));
+        seq.Append(btnMenu.transform.DOScale(new Vector3(scale, scale, 1), 0.15f));
         seq.Play();
     }
 
@@ -239,10 +239,10 @@ public class MapUi : MonoBehaviour {
         m_canClick = false;
         Messenger.DispatchEvent("MAP_WINDOW_OPEN");
         AudioManager.Instance.PlaySoundEffect("UI/button36");
-        RateUsPopUp trans = Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
-        trans.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
-        trans.transform.localScale = Vector3.one;
-        trans.transform.localPosition = Vector3.zero;
+        RateUsPopUp popUp = Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
+        popUp.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
+        popUp.transform.localScale = Vector3.one;
+        popUp.transform.localPosition = Vector3.zero;
         m_canClick = true;
     }
 
