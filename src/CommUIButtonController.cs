@@ -3,7 +3,6 @@ using System;
 using DG.Tweening;
 
 public class CommUIButtonController : MonoBehaviour {
-	static Action<bool> lj = null, lk;
 	// Use this for initialization
 	void Start () {
 	
