@@ -29,9 +29,7 @@ public class NameController : MonoBehaviour
         inputTex.text = "Enter Name...";
         if (MainRole.Instance.rankInfoList != null)
         {
-            string str = MainRole.Instance.rankInfoList.Find(ri => { return ri.Id == 10030; }).name;
-
-            inputTex.text = str;
+            inputTex.text = MainRole.Instance.rankInfoList.Find(ri => { return ri.Id == 10030; }).name;
         }
    
         container.localScale = Vector3.zero;

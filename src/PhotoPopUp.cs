@@ -35,8 +35,7 @@ public class PhotoPopUp : MonoBehaviour
         canvas.planeDistance = 10000;
         canvas.SendMessage("OnCameraStart",SendMessageOptions.DontRequireReceiver);
 
-        GameObject logo=null;
-        logo = GameObject.Instantiate(logoPrefab);
+        GameObject logo = GameObject.Instantiate(logoPrefab);
         logo.transform.position = new Vector3(3000,1000,0);
 
         // Waits two frame ends so the canvas change and the logo are rendered before ReadPixels.

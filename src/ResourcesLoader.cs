@@ -33,14 +33,12 @@ public class ResourcesLoader : MonoBehaviour
 
     public static UnityEngine.Object loadResources(string resName)
     {
-        UnityEngine.Object obj = Resources.Load(resName);
-        return obj;
+        return Resources.Load(resName);
     }
 
     public static UnityEngine.Object[] loadAllResource(string resFullName)
     {
-        UnityEngine.Object[] objs = Resources.LoadAll(resFullName);
-        return objs;
+        return Resources.LoadAll(resFullName);
     }
 
     public void loadStreamingAssets<T>(string resFullName, System.Action<Object> callBack, AnchorPos anchor = AnchorPos.center)
