@@ -100,16 +100,16 @@ public class TakePhoto : PopUpUIManager
 			skl.SetActive(false);
 		}
 
-		var go = GameObject.FindGameObjectWithTag("Canvas");
+		var canvas = GameObject.FindGameObjectWithTag("Canvas");
 		// Indices of Canvas children that were already hidden, so the restore step re-enables only
 		// the ones this method turned off. This relies on the child order staying the same until
 		// the restore.
 		var defaultHide = new List<int>();
-		var count = go.transform.childCount;
+		var count = canvas.transform.childCount;
 		Transform trans;
 		for (var i = 0; i < count; i++)
 		{
-			trans = go.transform.GetChild(i);
+			trans = canvas.transform.GetChild(i);
 			if (trans.gameObject.activeSelf)
 			{
 				trans.gameObject.SetActive(false);
@@ -159,7 +159,7 @@ public class TakePhoto : PopUpUIManager
 		_transform.Find("PopUp").gameObject.SetActive(true);
 		for (var i = 0; i < count; i++)
 		{
-			trans = go.transform.GetChild(i);
+			trans = canvas.transform.GetChild(i);
 			if (!defaultHide.Contains(i))
 			{
 				trans.gameObject.SetActive(true);
