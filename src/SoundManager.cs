@@ -168,7 +168,7 @@ public class SoundManager : MonoBehaviour
         source.loop = true;
         source.clip = clip;
         // A volume of 0 means use the manager's current volume.
-        source.volume = volume == 0 ? Instance.Volume : volume; ;
+        source.volume = volume == 0 ? Instance.Volume : volume;
         source.Play();
     }
 
