@@ -16,10 +16,10 @@ public class RateUsPopUp2 : MonoBehaviour
     {
         Messenger.DispatchEvent("EVENT_POPUP");
         mask.color = new Color(0, 0, 0, 0);
-        Vector3 v_o = container.localScale;
+        Vector3 scale = container.localScale;
         container.localScale = Vector3.zero;
         mask.DOFade(0.5f, 0.25f);
-        container.DOScale(v_o, 1.0f).SetEase(Ease.OutBack).SetDelay(0.1f);
+        container.DOScale(scale, 1.0f).SetEase(Ease.OutBack).SetDelay(0.1f);
     }
 
     public void OnClickRateUs()
