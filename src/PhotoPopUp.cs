@@ -54,12 +54,12 @@ public class PhotoPopUp : MonoBehaviour
         // A full-size white image fades out over the scene as a flash effect and removes itself
         // when done.
         GameObject go = new GameObject("__temp");
-        Image mask = go.AddComponent<Image>();
-        mask.rectTransform.sizeDelta = new Vector2(2048,2048);
+        Image flash = go.AddComponent<Image>();
+        flash.rectTransform.sizeDelta = new Vector2(2048,2048);
         go.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
         go.transform.localScale = Vector3.one;
         go.transform.localPosition = Vector3.zero;
-        mask.DOFade(0,0.75f).SetDelay(0.25f).OnComplete(() => { Destroy(go);});
+        flash.DOFade(0,0.75f).SetDelay(0.25f).OnComplete(() => { Destroy(go);});
 
         yield return new WaitForSeconds(0.1f);
         pic.texture = texture; 
