@@ -295,13 +295,13 @@ public class MapView : CommonViewManager
 		AudioManager.Instance.PlaySoundEffect("UI/button36", 1f, 0f, true);
 		this.m_isClick = true;
 		this.m_isRotate = true;
-		float d = 0.5f;
+		float scale = 0.5f;
 		Sequence s = DOTween.Sequence();
 		// Squash, stretch, then settle back to scale 0.5 as press feedback before the pick goes
 		// through.
-		s.Append(ob.transform.DOScale(new Vector3(d + 0.05f, d - 0.05f, 1f), 0.15f));
-		s.Append(ob.transform.DOScale(new Vector3(d - 0.05f, d + 0.05f, 1f), 0.2f));
-		s.Append(ob.transform.DOScale(new Vector3(d, d, 1f), 0.15f));
+		s.Append(ob.transform.DOScale(new Vector3(scale + 0.05f, scale - 0.05f, 1f), 0.15f));
+		s.Append(ob.transform.DOScale(new Vector3(scale - 0.05f, scale + 0.05f, 1f), 0.2f));
+		s.Append(ob.transform.DOScale(new Vector3(scale, scale, 1f), 0.15f));
 		s.Play<Sequence>();
 		s.OnComplete(delegate
 		{
