@@ -55,7 +55,7 @@ public class CommonUIManager : MonoBehaviour
         firSelectTrans.DOAnchorPosX(287, 0.75f).SetEase(Ease.OutCubic);
     }
 
-    public void ShowSecSelect(RectTransform bar, float cf = 0)
+    public void ShowSecSelect(RectTransform bar, float height = 0)
     {
         secSelectTrans.DOKill();
         // The second panel first slides to 432, and the bar is swapped only after that. Then it
@@ -67,10 +67,10 @@ public class CommonUIManager : MonoBehaviour
 
             bar.SetParent(secondContent);
             bar.localScale = Vector3.one;
-            // cf sets the content height and starting offset. The content then eases from y = cf
-            // to zero over one second.
-            secondContent.sizeDelta = new Vector2(0, cf);
-            secondContent.anchoredPosition = new Vector2(0, cf);
+            // height sets the content height and starting offset. The content then eases from
+            // y = height to zero over one second.
+            secondContent.sizeDelta = new Vector2(0, height);
+            secondContent.anchoredPosition = new Vector2(0, height);
             secSelectTrans.DOKill();
             secSelectTrans.DOAnchorPosX(291, 0.5f).SetEase(Ease.OutCubic).OnComplete(() =>
             {
