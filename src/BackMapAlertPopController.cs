@@ -27,9 +27,9 @@ public class BackMapAlertPopController : MonoBehaviour {
 	{
 
 		Messenger.DispatchEvent ("EVENT_POPUP");
-		Canvas cam = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
-		if(cam)
-			cam.SendMessage("OnCameraStart",SendMessageOptions.DontRequireReceiver);
+		Canvas canvas = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
+		if(canvas)
+			canvas.SendMessage("OnCameraStart",SendMessageOptions.DontRequireReceiver);
 
 		mask.DOFade (0.5f, 0.25f);
 		AudioManager.Instance.PlaySoundEffect ("UI/Lock On Button");
