@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Fun.ADSDK;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -380,7 +380,7 @@ public class PhotoAndUiTests : GameTest
         Assert.Equal(Vector3.one, icon.transform.localScale);
         Input.SetTouches();
         new GameObject("EventSystem").AddComponent<EventSystem>();
-        Add(Canvas().gameObject.transform, "Panel", typeof(Image)).transform.localPosition = new Vector3(540, 960, 0);
+        Add(Canvas(), "Panel", typeof(Image)).transform.localPosition = new Vector3(540, 960, 0);
         Tap(0.1f);
         Assert.Equal(Vector3.one, icon.transform.localScale);
     }
