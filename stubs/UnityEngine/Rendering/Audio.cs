@@ -110,12 +110,9 @@ namespace UnityEngine
             HostLoop.Resetting += () =>
             {
                 volume = 1f;
-                pause = false;
             };
         }
 
         public static float volume { get; set; } = 1f;
-
-        public static bool pause { get; set; }
     }
 }

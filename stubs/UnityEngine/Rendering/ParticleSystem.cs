@@ -5,24 +5,21 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
 
-        public bool isPaused { get; private set; }
-
         public void Play(bool withChildren = true)
         {
-            Set(withChildren, true, false);
+            Set(withChildren, true);
         }
 
         public void Stop(bool withChildren = true)
         {
-            Set(withChildren, false, false);
+            Set(withChildren, false);
         }
 
-        private void Set(bool withChildren, bool playing, bool paused)
+        private void Set(bool withChildren, bool playing)
         {
             foreach (ParticleSystem ps in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this })
             {
                 ps.isPlaying = playing;
-                ps.isPaused = paused;
             }
         }
     }
