@@ -23,7 +23,7 @@ namespace UnityEngine
         internal static bool s_creating;
         private static bool s_quit;
 
-        // Raised by Reset() so other stand-ins can drop their own state (tweens, audio, render targets).
+        // Raised by Reset() so other stand-ins can put their own state back (AudioListener's volume).
         public static event Action Resetting;
 
         public static void Frame(float deltaTime = 1f / 60f)
@@ -221,7 +221,7 @@ namespace UnityEngine
             return list;
         }
 
-        internal static List<GameObject> Walk(GameObject go, bool activeOnly, List<GameObject> list)
+        private static void Walk(GameObject go, bool activeOnly, List<GameObject> list)
         {
             if (!go.m_destroyed && (!activeOnly || go.m_activeSelf))
             {
@@ -231,7 +231,6 @@ namespace UnityEngine
                     Walk(child.m_gameObject, activeOnly, list);
                 }
             }
-            return list;
         }
     }
 }
