@@ -296,7 +296,7 @@ namespace UnityEngine
             }
             bool rooted = name.StartsWith("/");
             string[] parts = (rooted ? name.Substring(1) : name).Split('/');
-            IEnumerable<GameObject> starts = rooted ? HostLoop.s_roots.ToArray() : (IEnumerable<GameObject>)HostLoop.SceneObjects(true);
+            IEnumerable<GameObject> starts = rooted ? HostLoop.s_roots.ToArray() : HostLoop.SceneObjects(true);
             foreach (GameObject start in starts)
             {
                 if (start.activeInHierarchy && start.name == parts[0])

@@ -87,9 +87,8 @@ namespace UnityEngine
 
         private static Object Make(string path, Type type)
         {
-            string n = type.FullName;
-            Type art = n == "UnityEngine.Texture" ? type.Assembly.GetType("UnityEngine.Texture2D")
-                : n == "UnityEngine.Texture2D" || n == "UnityEngine.Sprite" || n == "UnityEngine.AudioClip" || n == "UnityEngine.Material" ? type : null;
+            Type art = type == typeof(Texture) ? typeof(Texture2D)
+                : type == typeof(Texture2D) || type == typeof(Sprite) || type == typeof(AudioClip) || type == typeof(Material) ? type : null;
             if (art != null)
             {
                 var o = (Object)Activator.CreateInstance(art, true);

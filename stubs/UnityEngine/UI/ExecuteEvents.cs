@@ -36,9 +36,9 @@ namespace UnityEngine.EventSystems
             foreach (Component c in go.GetComponents<Component>())
             {
                 Behaviour b = c as Behaviour;
-                if (c is T && (b == null || (b.enabled && b.gameObject.activeInHierarchy)))
+                if (c is T handler && (b == null || (b.enabled && b.gameObject.activeInHierarchy)))
                 {
-                    results.Add((T)(object)c);
+                    results.Add(handler);
                 }
             }
             return results;
