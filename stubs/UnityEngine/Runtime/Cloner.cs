@@ -13,7 +13,7 @@ namespace UnityEngine
         private static readonly Dictionary<Type, bool> s_serializable = new Dictionary<Type, bool>();
         private static readonly Assembly s_engine = typeof(Object).Assembly;
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, bool hasPosition, Vector3 position, Quaternion rotation)
+        internal static Object Clone(Object original)
         {
             if (!original)
             {
@@ -37,26 +37,11 @@ namespace UnityEngine
                 }
             }
             Transform t = root.m_transform;
-            if (hasPosition)
-            {
-                t.m_localPosition = position;
-                t.m_localRotation = rotation;
-            }
-            else if (parent == null || worldStays)
-            {
-                t.m_localPosition = src.m_transform.position;
-                t.m_localRotation = src.m_transform.rotation;
-            }
-            if (parent != null)
-            {
-                t.SetParent(parent, worldStays);
-            }
-            else
-            {
-                root.m_inScene = true;
-                HostLoop.s_roots.Add(root);
-                HostLoop.ActiveChanged(root, false);
-            }
+            t.m_localPosition = src.m_transform.position;
+            t.m_localRotation = src.m_transform.rotation;
+            root.m_inScene = true;
+            HostLoop.s_roots.Add(root);
+            HostLoop.ActiveChanged(root, false);
             return map[original];
         }
 

@@ -127,7 +127,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Cloner.Clone(original, null, false, false, Vector3.zero, Quaternion.identity);
+            return Cloner.Clone(original);
         }
 
         public static T Instantiate<T>(T original) where T : Object
