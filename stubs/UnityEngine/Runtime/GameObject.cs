@@ -285,7 +285,7 @@ namespace UnityEngine
         {
             if (name == null || !name.Contains("/"))
             {
-                foreach (GameObject go in HostLoop.SceneObjects(true))
+                foreach (GameObject go in HostLoop.SceneObjects())
                 {
                     if (go.name == name)
                     {
@@ -296,7 +296,7 @@ namespace UnityEngine
             }
             bool rooted = name.StartsWith("/");
             string[] parts = (rooted ? name.Substring(1) : name).Split('/');
-            IEnumerable<GameObject> starts = rooted ? HostLoop.s_roots.ToArray() : HostLoop.SceneObjects(true);
+            IEnumerable<GameObject> starts = rooted ? HostLoop.s_roots.ToArray() : HostLoop.SceneObjects();
             foreach (GameObject start in starts)
             {
                 if (start.activeInHierarchy && start.name == parts[0])
@@ -328,7 +328,7 @@ namespace UnityEngine
             {
                 throw new ArgumentNullException(nameof(tag));
             }
-            return HostLoop.SceneObjects(true).FindAll(go => go.m_tag == tag).ToArray();
+            return HostLoop.SceneObjects().FindAll(go => go.m_tag == tag).ToArray();
         }
 
         public void SendMessage(string methodName)

@@ -210,25 +210,25 @@ namespace UnityEngine
             }
         }
 
-        // The scene's objects, depth first in hierarchy order.
-        internal static List<GameObject> SceneObjects(bool activeOnly)
+        // The scene's active objects, depth first in hierarchy order.
+        internal static List<GameObject> SceneObjects()
         {
             var list = new List<GameObject>();
             foreach (GameObject root in s_roots.ToArray())
             {
-                Walk(root, activeOnly, list);
+                Walk(root, list);
             }
             return list;
         }
 
-        private static void Walk(GameObject go, bool activeOnly, List<GameObject> list)
+        private static void Walk(GameObject go, List<GameObject> list)
         {
-            if (!go.m_destroyed && (!activeOnly || go.m_activeSelf))
+            if (!go.m_destroyed && go.m_activeSelf)
             {
                 list.Add(go);
                 foreach (Transform child in go.m_transform.m_children)
                 {
-                    Walk(child.m_gameObject, activeOnly, list);
+                    Walk(child.m_gameObject, list);
                 }
             }
         }

@@ -155,7 +155,7 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = new List<Object>();
-            foreach (GameObject go in HostLoop.SceneObjects(true))
+            foreach (GameObject go in HostLoop.SceneObjects())
             {
                 if (type.IsInstanceOfType(go))
                 {
