@@ -302,7 +302,7 @@ public class PopUpTests : GameTest
     {
         var lockPrefab = Build<ScenLockedController>(Prefab("SceneLocked"));
         lockPrefab.lockBtn.gameObject.AddComponent<Button>();
-        var shop = Build<IapPopUp>(Prefab("MiniIapPopup"));
+        Build<IapPopUp>(Prefab("MiniIapPopup"));
         var page = new GameObject("Page").AddComponent<LockPage>();
         int lifted = 0;
         page.ShowSceneLock("kitchen", () => lifted++);
