@@ -35,7 +35,7 @@ namespace UnityEngine
                             }
                             string key = Uri.UnescapeDataString(p[1]), value = Uri.UnescapeDataString(p[2]);
                             s_data[key] = p[0] == "i" ? int.Parse(value, CultureInfo.InvariantCulture)
-                                : p[0] == "f" ? float.Parse(value, CultureInfo.InvariantCulture) : (object)value;
+                                : p[0] == "f" ? float.Parse(value, CultureInfo.InvariantCulture) : value;
                         }
                     }
                 }
