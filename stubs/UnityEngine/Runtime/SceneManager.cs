@@ -62,14 +62,14 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
-            return Queue(sceneName, Array.IndexOf(s_buildOrder, sceneName), "'" + sceneName + "'", mode);
+            return Queue(sceneName, Array.IndexOf(s_buildOrder, sceneName), mode);
         }
 
-        private static AsyncOperation Queue(string name, int index, string what, LoadSceneMode mode)
+        private static AsyncOperation Queue(string name, int index, LoadSceneMode mode)
         {
             if (name == null || index < 0)
             {
-                Debug.LogError("Scene " + what + " couldn't be loaded because it has not been added to the build settings.");
+                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
                 return null;
             }
             var p = new Pending { op = new AsyncOperation(), scene = new Scene(name, index), mode = mode };
