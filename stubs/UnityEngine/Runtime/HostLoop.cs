@@ -23,7 +23,7 @@ namespace UnityEngine
         internal static bool s_creating;
         private static bool s_quit;
 
-        // Raised by Reset() so other stand-ins can drop their own state (tweens, audio, render targets).
+        // Raised by Reset() so other stand-ins can put their own state back (AudioListener's volume).
         public static event Action Resetting;
 
         public static void Frame(float deltaTime = 1f / 60f)
@@ -210,28 +210,27 @@ namespace UnityEngine
             }
         }
 
-        // The scene's objects, depth first in hierarchy order.
-        internal static List<GameObject> SceneObjects(bool activeOnly)
+        // The scene's active objects, depth first in hierarchy order.
+        internal static List<GameObject> SceneObjects()
         {
             var list = new List<GameObject>();
             foreach (GameObject root in s_roots.ToArray())
             {
-                Walk(root, activeOnly, list);
+                Walk(root, list);
             }
             return list;
         }
 
-        internal static List<GameObject> Walk(GameObject go, bool activeOnly, List<GameObject> list)
+        private static void Walk(GameObject go, List<GameObject> list)
         {
-            if (!go.m_destroyed && (!activeOnly || go.m_activeSelf))
+            if (!go.m_destroyed && go.m_activeSelf)
             {
                 list.Add(go);
                 foreach (Transform child in go.m_transform.m_children)
                 {
-                    Walk(child.m_gameObject, activeOnly, list);
+                    Walk(child.m_gameObject, list);
                 }
             }
-            return list;
         }
     }
 }

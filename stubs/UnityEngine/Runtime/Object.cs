@@ -127,7 +127,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Cloner.Clone(original, null, false, false, Vector3.zero, Quaternion.identity);
+            return Cloner.Clone(original);
         }
 
         public static T Instantiate<T>(T original) where T : Object
@@ -155,7 +155,7 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = new List<Object>();
-            foreach (GameObject go in HostLoop.SceneObjects(true))
+            foreach (GameObject go in HostLoop.SceneObjects())
             {
                 if (type.IsInstanceOfType(go))
                 {
