@@ -64,7 +64,7 @@ public class DressUpUi : CommonUIManager
     /// 145 and 50 from 50, so it snaps to 145. On a tie the earlier entry wins, because only a
     /// strictly smaller distance replaces the current one.
     /// </summary>
-    private void MoveAboutXXX()
+    private void SnapFirstBar()
     {
         if (_posXList == null || _posXList.Count < 1) return;
         float x = firstContent.anchoredPosition.x;
@@ -91,7 +91,7 @@ public class DressUpUi : CommonUIManager
         // the bar.
         if (Input.GetMouseButtonUp(0))
         {
-            MoveAboutXXX();
+            SnapFirstBar();
         }
     }
 

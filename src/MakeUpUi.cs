@@ -76,7 +76,7 @@ public class MakeUpUi : CommonUIManager
     void Awake()
     {
         // Snap stops for firstContent's anchored x, in descending order about 100 apart.
-        // MoveAboutXXX picks whichever stop is closest.
+        // SnapFirstBar picks whichever stop is closest.
         _posXList = new List<float>();
         _posXList.Clear();
         _posXList.Add(300);
@@ -91,7 +91,7 @@ public class MakeUpUi : CommonUIManager
     /// <summary>
     /// 左右滑动后回调，这个是根据最终位置来计算的
     /// </summary>
-    void MoveAboutXXX()
+    void SnapFirstBar()
     {
         // Snaps the first-level bar to the nearest stop after a drag. The nearest stop is chosen
         // from the bar's final x position, not from the drag direction. With no stops there is
@@ -139,7 +139,7 @@ public class MakeUpUi : CommonUIManager
         // Any tap re-snaps the bar, which leaves it in place when it already sits on a stop.
         if (Input.GetMouseButtonUp(0))
         {
-            MoveAboutXXX();
+            SnapFirstBar();
         }
     }
 
