@@ -244,7 +244,7 @@ public class MakeUpUi : CommonUIManager
         }
     }
 
-    void ChangSourecTexAboutTool(string url, MakeupTool tool, int index = 0, Action callBack = null)
+    void ChangeSourceTexAboutTool(string url, MakeupTool tool, int index = 0, Action callBack = null)
     {
         StartCoroutine(ChangeToolSourceTex(url, tool, index, callBack));
     }

@@ -85,13 +85,13 @@ public class MakeUpView : CommonViewManager
 	/// </summary>
 	public override void PreLoad()
 	{
-		var girlPrefan = Resources.Load<Transform>(MainRole.Instance.roleAssetPath);
+		var girlPrefab = Resources.Load<Transform>(MainRole.Instance.roleAssetPath);
 		
 		// If the role prefab path does not resolve, nothing is built. girlTrans and the painter
 		// fields then stay unset, and the click handlers that use them must not run.
-		if (girlPrefan) {
+		if (girlPrefab) {
 			
-			girlTrans = Instantiate(girlPrefan);
+			girlTrans = Instantiate(girlPrefab);
 			girlTrans.SetParent(GameObject.Find("/MakeUpView/CaracterObj").transform);
 			girlTrans.localScale = Vector3.one;
 			girlTrans.localPosition = Vector3.zero;
