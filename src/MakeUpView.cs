@@ -227,7 +227,7 @@ public class MakeUpView : CommonViewManager
 	private void PreLoadCloth()
 	{
 		for (int i = 0; i < _dressObjList.Count; i++) {
-			_dressObjList[i].SetActive(i == MainRole.Instance.dressIndex ? true : false);
+			_dressObjList[i].SetActive(i == MainRole.Instance.dressIndex);
 		}
 
 		// The top and bottom always get a sprite, falling back to the first cloth and jeans when
@@ -646,9 +646,9 @@ public class MakeUpView : CommonViewManager
 		// ReadPixels reads from the active render texture, so this has to be set before both
 		// reads. Both textures receive the same pixels.
 		RenderTexture.active = renderTex;
-		MainRole.Instance.roleTex.ReadPixels(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), 0, 0);
+		MainRole.Instance.roleTex.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0);
 		MainRole.Instance.roleTex.Apply();
-		MainRole.Instance.roleTxTex.ReadPixels(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), 0, 0);
+		MainRole.Instance.roleTxTex.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0);
 		MainRole.Instance.roleTxTex.Apply();
 		// The camera target and the active target are restored before the temporary texture is
 		// released, so nothing renders into or reads from a released texture.

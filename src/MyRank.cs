@@ -198,8 +198,8 @@ public class MyRank : MonoBehaviour
         AudioManager.Instance.PlaySoundEffect("UI/Lock On Button");
 
         //判断适用
-        d1Obj.SetActive(MakeUpController.Instance != null ? true : false);
-        d2Obj.SetActive(DressUpController.Instance != null ? true : false);
+        d1Obj.SetActive(MakeUpController.Instance != null);
+        d2Obj.SetActive(DressUpController.Instance != null);
 
         container2.DOScale(Vector3.one, 0.7f).SetEase(Ease.OutBack).SetDelay(0.1f).OnComplete(() =>
         {
