@@ -245,44 +245,44 @@ public class VoteByMakeUp : MonoBehaviour
             targetTrans = null;
         }
 
-        Transform caObj = Resources.Load<Transform>(rName);
-        if (caObj)
+        Transform rolePrefab = Resources.Load<Transform>(rName);
+        if (rolePrefab)
         {
-            targetTrans = Instantiate(caObj);
+            targetTrans = Instantiate(rolePrefab);
             targetTrans.SetParent(transform);
             // Kept at zero scale until the delayed call at the end, so the model is not drawn
             // while it is being set up.
             targetTrans.localScale = Vector3.zero;
             targetTrans.localPosition = pos;
             targetTrans.name = "delete" + deleteId;
-            SpriteRenderer[] allSRPls = targetTrans.GetComponentsInChildren<SpriteRenderer>();
-            for (int i = 0; i < allSRPls.Length; ++i)
+            SpriteRenderer[] spriteRenderers = targetTrans.GetComponentsInChildren<SpriteRenderer>();
+            for (int i = 0; i < spriteRenderers.Length; ++i)
             {
                 // Moves every sprite onto the "UI" sorting layer so the model sorts with the
                 // interface.
-                allSRPls[i].sortingLayerName = "UI";
+                spriteRenderers[i].sortingLayerName = "UI";
             }
 
-            RenderTexturePainter[] RPs = targetTrans.GetComponentsInChildren<RenderTexturePainter>();
-            for (int i = 0; i < RPs.Length; ++i)
+            RenderTexturePainter[] painters = targetTrans.GetComponentsInChildren<RenderTexturePainter>();
+            for (int i = 0; i < painters.Length; ++i)
             {
-                RPs[i].sortingLayerName = "UI";
+                painters[i].sortingLayerName = "UI";
             }
         }
         else
         {
             return;
         }
-        int pIndex = UnityEngine.Random.Range(1, 13);
-        string url = "IXVITO1002/MakeUp/girl3_puplis/puplls_" + pIndex + ".png";
+        int pupilIndex = UnityEngine.Random.Range(1, 13);
+        string url = "IXVITO1002/MakeUp/girl3_puplis/puplls_" + pupilIndex + ".png";
         // Pupil, eyelash and eyeline folders depend on the model. p1 keeps the girl3 default, p2
         // uses girl2, p3 girl4, p4 girl1.
         if (rName.Equals("p2"))
-            url = "IXVITO1002/MakeUp/girl2_puplis/puplls_" + pIndex + ".png";
+            url = "IXVITO1002/MakeUp/girl2_puplis/puplls_" + pupilIndex + ".png";
         if (rName.Equals("p3"))
-            url = "IXVITO1002/MakeUp/girl4_puplis/puplls_" + pIndex + ".png";
+            url = "IXVITO1002/MakeUp/girl4_puplis/puplls_" + pupilIndex + ".png";
         if (rName.Equals("p4"))
-            url = "IXVITO1002/MakeUp/girl1_puplis/puplls_" + pIndex + ".png";
+            url = "IXVITO1002/MakeUp/girl1_puplis/puplls_" + pupilIndex + ".png";
         LoadOrReplaceTex(url, targetTrans.Find("puplis").GetComponent<SpriteRenderer>(), null);
         LoadTex("IXVITO1002/MakeUp/brows/brows_" + UnityEngine.Random.Range(1, 13) + ".png", t =>
         {
@@ -290,14 +290,14 @@ public class VoteByMakeUp : MonoBehaviour
             rp.sourceTexture = t;
             RePainterDataNew(rp);
         });
-        int elIndex = UnityEngine.Random.Range(1, 16);
-        string url2 = "IXVITO1002/MakeUp/girl3_eyelash/eyelash_" + elIndex + ".png";
+        int eyelashIndex = UnityEngine.Random.Range(1, 16);
+        string url2 = "IXVITO1002/MakeUp/girl3_eyelash/eyelash_" + eyelashIndex + ".png";
         if (rName.Equals("p2"))
-            url2 = "IXVITO1002/MakeUp/girl2_eyelash/eyelash_" + elIndex + ".png";
+            url2 = "IXVITO1002/MakeUp/girl2_eyelash/eyelash_" + eyelashIndex + ".png";
         if (rName.Equals("p3"))
-            url2 = "IXVITO1002/MakeUp/girl4_eyelash/eyelash_" + elIndex + ".png";
+            url2 = "IXVITO1002/MakeUp/girl4_eyelash/eyelash_" + eyelashIndex + ".png";
         if (rName.Equals("p4"))
-            url2 = "IXVITO1002/MakeUp/girl1_eyelash/eyelash_" + elIndex + ".png";
+            url2 = "IXVITO1002/MakeUp/girl1_eyelash/eyelash_" + eyelashIndex + ".png";
 
         Debug.LogError(url2 + "==========what");
         LoadTex(url2, t =>
@@ -313,14 +313,14 @@ public class VoteByMakeUp : MonoBehaviour
             RePainterDataNew(rp);
         });
 
-        int eilIndex = UnityEngine.Random.Range(1, 16);
-        string url3 = "IXVITO1002/MakeUp/girl3_eyeline/eyeline_" + eilIndex + ".png";
+        int eyelineIndex = UnityEngine.Random.Range(1, 16);
+        string url3 = "IXVITO1002/MakeUp/girl3_eyeline/eyeline_" + eyelineIndex + ".png";
         if (rName.Equals("p2"))
-            url3 = "IXVITO1002/MakeUp/girl2_eyeline/eyeline_" + eilIndex + ".png";
+            url3 = "IXVITO1002/MakeUp/girl2_eyeline/eyeline_" + eyelineIndex + ".png";
         if (rName.Equals("p3"))
-            url3 = "IXVITO1002/MakeUp/girl4_eyeline/eyeline_" + eilIndex + ".png";
+            url3 = "IXVITO1002/MakeUp/girl4_eyeline/eyeline_" + eyelineIndex + ".png";
         if (rName.Equals("p4"))
-            url3 = "IXVITO1002/MakeUp/girl1_eyeline/eyeline_" + eilIndex + ".png";
+            url3 = "IXVITO1002/MakeUp/girl1_eyeline/eyeline_" + eyelineIndex + ".png";
         LoadTex(url3, t =>
         {
             RenderTexturePainter rp = targetTrans.Find("eyeLine").GetComponent<RenderTexturePainter>();
@@ -369,10 +369,10 @@ public class VoteByMakeUp : MonoBehaviour
         LoadOrReplaceTex("IXVITO1002/DressUp/bracelet/bracelet_" + UnityEngine.Random.Range(1, 17) + ".png", targetTrans.Find("bracelet").GetComponent<SpriteRenderer>(), null);
         LoadOrReplaceTex("IXVITO1002/DressUp/bag/bag_" + UnityEngine.Random.Range(1, 17) + ".png", targetTrans.Find("bag").GetComponent<SpriteRenderer>(), null);
 
-        int juid = UnityEngine.Random.Range(1, 11);
-        // juid is 1..10 and only 3, 6 and 9 pass, so about 3 in 10 models get a coat. The coat and
-        // its "_h" layer share the index.
-        if ((juid % 3) == 0)
+        int coatRoll = UnityEngine.Random.Range(1, 11);
+        // coatRoll is 1..10 and only 3, 6 and 9 pass, so about 3 in 10 models get a coat. The coat
+        // and its "_h" layer share the index.
+        if ((coatRoll % 3) == 0)
         {
 
             int jacketIndex = UnityEngine.Random.Range(1, 31);
@@ -381,10 +381,10 @@ public class VoteByMakeUp : MonoBehaviour
 
         }
 
-        // Picks exactly one outfit group from 2..5. The dress front and back share irc so they
-        // match.
-        int cid = UnityEngine.Random.Range(2, 6);
-        switch (cid)
+        // Picks exactly one outfit group from 2..5. The dress front and back share onePieceIndex so
+        // they match.
+        int outfitGroup = UnityEngine.Random.Range(2, 6);
+        switch (outfitGroup)
         {
             case 2:
                 LoadOrReplaceTex("IXVITO1002/DressUp/sportswear/sportswear_" + UnityEngine.Random.Range(1, 17) + ".png", targetTrans.Find("dress4Obj/sport").GetComponent<SpriteRenderer>(), null);
@@ -393,9 +393,9 @@ public class VoteByMakeUp : MonoBehaviour
                 LoadOrReplaceTex("IXVITO1002/DressUp/swimsuit/swimsuit_" + UnityEngine.Random.Range(1, 21) + ".png", targetTrans.Find("dress3Obj/swim").GetComponent<SpriteRenderer>(), null);
                 break;
             case 4:
-                int irc = UnityEngine.Random.Range(1, 21);
-                LoadOrReplaceTex("IXVITO1002/DressUp/dress/dress_" + irc + ".png", targetTrans.Find("dress2Obj/onePieces").GetComponent<SpriteRenderer>(), null);
-                LoadOrReplaceTex("IXVITO1002/DressUp/dress/dress_b_" + irc + ".png", targetTrans.Find("dress2Obj/oneBPieces").GetComponent<SpriteRenderer>(), null);
+                int onePieceIndex = UnityEngine.Random.Range(1, 21);
+                LoadOrReplaceTex("IXVITO1002/DressUp/dress/dress_" + onePieceIndex + ".png", targetTrans.Find("dress2Obj/onePieces").GetComponent<SpriteRenderer>(), null);
+                LoadOrReplaceTex("IXVITO1002/DressUp/dress/dress_b_" + onePieceIndex + ".png", targetTrans.Find("dress2Obj/oneBPieces").GetComponent<SpriteRenderer>(), null);
                 break;
             case 5:
                 LoadOrReplaceTex("IXVITO1002/DressUp/jeans/jeans_" + UnityEngine.Random.Range(1, 31) + ".png", targetTrans.Find("dress1Obj/bottom").GetComponent<SpriteRenderer>(), null);
