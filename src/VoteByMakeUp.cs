@@ -78,10 +78,10 @@ public class VoteByMakeUp : MonoBehaviour
     {
         // Returns null if the prefab is missing. The panel is parented under the object tagged
         // "Canvas", so one must exist.
-        RectTransform Panel = Resources.Load<RectTransform>("SSMu");
-        if (Panel)
+        RectTransform prefab = Resources.Load<RectTransform>("SSMu");
+        if (prefab)
         {
-            RectTransform go = Instantiate(Panel);
+            RectTransform go = Instantiate(prefab);
             go.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
             go.localScale = Vector3.one;
             go.localPosition = Vector3.zero;

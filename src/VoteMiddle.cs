@@ -52,10 +52,10 @@ public class VoteMiddle : MonoBehaviour
     /// </summary>
     public static VoteMiddle CreateAlert()
     {
-        RectTransform Panel = Resources.Load<RectTransform>("SStepMu");
-        if (Panel)
+        RectTransform prefab = Resources.Load<RectTransform>("SStepMu");
+        if (prefab)
         {
-            RectTransform go = Instantiate(Panel);
+            RectTransform go = Instantiate(prefab);
             go.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
             go.localScale = Vector3.one;
             go.localPosition = Vector3.zero;

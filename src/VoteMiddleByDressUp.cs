@@ -52,10 +52,10 @@ public class VoteMiddleByDressUp : MonoBehaviour
     /// </summary>
     public static VoteMiddleByDressUp CreateAlert()
     {
-        RectTransform Panel = Resources.Load<RectTransform>("SStepMuByDressUp");
-        if (Panel)
+        RectTransform prefab = Resources.Load<RectTransform>("SStepMuByDressUp");
+        if (prefab)
         {
-            RectTransform go = Instantiate(Panel);
+            RectTransform go = Instantiate(prefab);
             go.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
             go.localScale = Vector3.one;
             go.localPosition = Vector3.zero;
