@@ -301,12 +301,12 @@ public class VoteByDressUp : MonoBehaviour {
         //眉毛
         int browsRandom = UnityEngine.Random.Range(1, 13);
         string browsPath = "BBL1002/MakeUp/brows/brows_" + browsRandom + ".png";
-        LoadTex(browsPath, new Action<Texture>((t) =>
+        LoadTex(browsPath, (t) =>
         {
             RenderTexturePainter rtp = targetTrans.Find("brows").GetComponent<RenderTexturePainter>();
             rtp.sourceTexture = t;
             RePainterDataNew(rtp);
-        })); 
+        }); 
 
         //睫毛
         int eyelashRandom = UnityEngine.Random.Range(1, 16);
@@ -323,22 +323,22 @@ public class VoteByDressUp : MonoBehaviour {
         {
             eyelashPath = "BBL1002/MakeUp/girl1_eyelash/eyelash_" + eyelashRandom + ".png";
         }
-        LoadTex(eyelashPath, new System.Action<Texture>((t) =>
+        LoadTex(eyelashPath, (t) =>
         {
             RenderTexturePainter rtp = targetTrans.Find("eyeLash").GetComponent<RenderTexturePainter>();
             rtp.sourceTexture = t;
             RePainterDataNew(rtp);
-        }));
+        });
 
         //腮红
         int blusherRandom = UnityEngine.Random.Range(1, 16);
         string blusherPath = "BBL1002/MakeUp/blusher/blusher_" + blusherRandom + ".png";
-        LoadTex(blusherPath, new System.Action<Texture>((t) =>
+        LoadTex(blusherPath, (t) =>
         {
             RenderTexturePainter rtp = targetTrans.Find("blusher").GetComponent<RenderTexturePainter>();
             rtp.sourceTexture = t;
             RePainterDataNew(rtp);
-        })); 
+        }); 
 
         //眼线
         int eyelineRandom = UnityEngine.Random.Range(1, 16);
@@ -355,51 +355,51 @@ public class VoteByDressUp : MonoBehaviour {
         {
             eyelinePath = "BBL1002/MakeUp/girl1_eyeline/eyeline_" + eyelineRandom + ".png";
         }
-        LoadTex(eyelinePath, new System.Action<Texture>((t) =>
+        LoadTex(eyelinePath, (t) =>
         {
             RenderTexturePainter rtp = targetTrans.Find("eyeLine").GetComponent<RenderTexturePainter>();
             rtp.sourceTexture = t;
             RePainterDataNew(rtp);
-        }));
+        });
 
         //发型
         int hairNumb = UnityEngine.Random.Range(0, 6);
         int hairRan = UnityEngine.Random.Range(1, 7);
         string hairHeadPath = "BBL1002/MakeUp/" + hairNumb + "/hair_h_" + hairRan + ".png";
-        LoadTex(hairHeadPath, new System.Action<Texture>((t) =>
+        LoadTex(hairHeadPath, (t) =>
         {
             RenderTexturePainter rtp = targetTrans.Find("hairHead").GetComponent<RenderTexturePainter>();
             rtp.sourceTexture = t;
             RePainterDataNew(rtp);
-        }));
+        });
 
         string hairBackPath = "BBL1002/MakeUp/" + hairNumb + "/hair_b_" + hairRan + ".png";
-        LoadTex(hairBackPath, new System.Action<Texture>((t) =>
+        LoadTex(hairBackPath, (t) =>
         {
             RenderTexturePainter rtp = targetTrans.Find("hairBack").GetComponent<RenderTexturePainter>();
             rtp.sourceTexture = t;
             RePainterDataNew(rtp);
-        })); 
+        }); 
 
         //眼影
         int eyeshadowRandom = UnityEngine.Random.Range(1, 11);
         string eyeshadowPath = "BBL1002/MakeUp/eyeshadow/eyeshadow_" + eyeshadowRandom + ".png";
-        LoadTex(eyeshadowPath, new System.Action<Texture>((t) =>
+        LoadTex(eyeshadowPath, (t) =>
         {
             RenderTexturePainter rtp = targetTrans.Find("eyeShadow").GetComponent<RenderTexturePainter>();
             rtp.sourceTexture = t;
             RePainterDataNew(rtp);
-        })); 
+        }); 
 
         //口红
         int lipstickRandom = UnityEngine.Random.Range(1, 17);
         string lipstickPath = "BBL1002/MakeUp/lipstick/mouth_" + lipstickRandom + ".png";
-        LoadTex(lipstickPath, new System.Action<Texture>((t) =>
+        LoadTex(lipstickPath, (t) =>
         {
             RenderTexturePainter rtp = targetTrans.Find("lipstick").GetComponent<RenderTexturePainter>();
             rtp.sourceTexture = t;
             RePainterDataNew(rtp);
-        }));
+        });
 
         //配饰
         //头箍
