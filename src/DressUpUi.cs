@@ -305,8 +305,8 @@ public class DressUpUi : CommonUIManager
             // Both change flags are cleared before loading the makeup scene.
             MainRole.Instance.isMakeUpChange = false;
             MainRole.Instance.isDressUpChange = false;
-            Loading go = Instantiate(Resources.Load<Loading>("Loading"));
-            go.nextScene = "MakeUp";
+            Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+            loading.nextScene = "MakeUp";
         });
     }
 
@@ -394,7 +394,7 @@ public class DressUpUi : CommonUIManager
         {
             btnList2[i].enabled = false;
         }
-        Loading go = Instantiate(Resources.Load<Loading>("Loading"));
-        go.nextScene = "ShowTime";
+        Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+        loading.nextScene = "ShowTime";
     }
 }

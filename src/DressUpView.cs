@@ -604,12 +604,12 @@ public class DressUpView : CommonViewManager {
     /// Hands the next scene name to a new Loading instance. Each message makes its own instance.
     /// </summary>
     private void MakeUpYes() {
-        var a = Instantiate(Resources.Load<Loading>("Loading"));
-        a.nextScene = "ShowTime";
+        var loading = Instantiate(Resources.Load<Loading>("Loading"));
+        loading.nextScene = "ShowTime";
     }
 
     private void MakeUpNo() {
-        var a = Instantiate(Resources.Load<Loading>("Loading"));
-        a.nextScene = "DressUp";
+        var loading = Instantiate(Resources.Load<Loading>("Loading"));
+        loading.nextScene = "DressUp";
     }
 }
