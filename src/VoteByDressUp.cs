@@ -245,11 +245,11 @@ public class VoteByDressUp : MonoBehaviour {
         }
 
 
-        Transform trans = Resources.Load<Transform>(path);
-        if (trans)
+        Transform rolePrefab = Resources.Load<Transform>(path);
+        if (rolePrefab)
         {
 
-            targetTrans = Instantiate<Transform>(trans);
+            targetTrans = Instantiate<Transform>(rolePrefab);
 
 
             targetTrans.SetParent(transform);
@@ -259,15 +259,15 @@ public class VoteByDressUp : MonoBehaviour {
             targetTrans.name = "delete" + deleteId;
 
             //遍历换图层
-            SpriteRenderer[] arr1 = targetTrans.GetComponentsInChildren<SpriteRenderer>();
-            foreach(SpriteRenderer v in arr1)
+            SpriteRenderer[] spriteRenderers = targetTrans.GetComponentsInChildren<SpriteRenderer>();
+            foreach(SpriteRenderer v in spriteRenderers)
             {
                 // Moved to the "UI" sorting layer so the sprites draw with the canvas.
                 v.sortingLayerName = "UI";
             }
 
-            RenderTexturePainter[] arr2 = targetTrans.GetComponentsInChildren<RenderTexturePainter>();
-            foreach(RenderTexturePainter v in arr2)
+            RenderTexturePainter[] painters = targetTrans.GetComponentsInChildren<RenderTexturePainter>();
+            foreach(RenderTexturePainter v in painters)
             {
                 v.sortingLayerName = "UI";
             }
@@ -441,9 +441,9 @@ public class VoteByDressUp : MonoBehaviour {
         LoadOrReplaceTex(bagPath, targetTrans.Find("bag").GetComponent<SpriteRenderer>());
 
         //外套
-        int clothRandom = UnityEngine.Random.Range(1, 11);
+        int coatRoll = UnityEngine.Random.Range(1, 11);
         // Values 3, 6 and 9 pass, so a coat appears 3 times in 10.
-        if (clothRandom % 3 == 0)
+        if (coatRoll % 3 == 0)
         {
             int coatRandom = UnityEngine.Random.Range(1, 31);
             string coatPath = "BBL1002/DressUp/coat/coat_" + coatRandom + ".png";
@@ -455,8 +455,8 @@ public class VoteByDressUp : MonoBehaviour {
 
 
         //衣服
-        int dRandom = UnityEngine.Random.Range(2, 6);
-        switch (dRandom)
+        int outfitGroup = UnityEngine.Random.Range(2, 6);
+        switch (outfitGroup)
         {
             case 2:
                 //运动套装
