@@ -126,7 +126,7 @@ public class FoamTool : BaseTool
             // its own tween destroys it.
             foreach (var foam in foamsDictionary.Values)
             {
-                RemoveFoarmAnim(foam);
+                RemoveFoamAnim(foam);
             }
 
             hand.DOKill();
@@ -196,7 +196,7 @@ public class FoamTool : BaseTool
             string foamKey = point.x + "-" + point.y;
             if (foamsDictionary.ContainsKey(foamKey) && Vector2.Distance(pos, point) < radius)
             {
-                RemoveFoarmAnim(foamsDictionary[foamKey]);
+                RemoveFoamAnim(foamsDictionary[foamKey]);
                 foamsDictionary.Remove(foamKey);
             }
         }
@@ -204,7 +204,7 @@ public class FoamTool : BaseTool
 
     }
 
-    private void RemoveFoarmAnim(Transform foam)
+    private void RemoveFoamAnim(Transform foam)
     {
         if (removeFoamSound)
         {

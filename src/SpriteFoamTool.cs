@@ -230,7 +230,7 @@ public class SpriteFoamTool : MonoBehaviour
             string pointKey = foamZonePoint.x + "-" + foamZonePoint.y;
             if (foamsDictionary.ContainsKey(pointKey) && Vector2.Distance(localPos, foamZonePoint) < radius)
             {
-                RemoveFoarmAnim(foamsDictionary[pointKey]);
+                RemoveFoamAnim(foamsDictionary[pointKey]);
                 // Removed from the dictionary at once, while the shrink tween destroys the object
                 // later, so counts drop before the object is gone.
                 foamsDictionary.Remove(pointKey);
@@ -241,7 +241,7 @@ public class SpriteFoamTool : MonoBehaviour
             onProgress.Invoke(1f - (float)foamsDictionary.Count / foamZonePoints.Count);
     }
 
-    private void RemoveFoarmAnim(Transform foam)
+    private void RemoveFoamAnim(Transform foam)
     {
         if (!string.IsNullOrEmpty(removeFoamSoundPath))
         {
