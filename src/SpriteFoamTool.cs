@@ -39,21 +39,21 @@ public class SpriteFoamTool : MonoBehaviour
     private Dictionary<string, Transform> foamsDictionary;
     bool m_isOver;
     private ScribbleCheckData m_checkData;
-    private SpriteDrag m_Drager;
+    private SpriteDrag m_drag;
     private Sprite m_default;
     private SpriteRenderer m_render;
 
     void Start()
     {
-        m_Drager = GetComponent<SpriteDrag>();
-        m_Drager.OnBeginDragAction += OnBeginDragAction;
-        m_Drager.OnDragAction += OnDragAction;
-        m_Drager.OnEndDragAction += OnEndDragAction;
-        m_Drager.OnTweenBackAction += OnTweenBackAction;
+        m_drag = GetComponent<SpriteDrag>();
+        m_drag.OnBeginDragAction += OnBeginDragAction;
+        m_drag.OnDragAction += OnDragAction;
+        m_drag.OnEndDragAction += OnEndDragAction;
+        m_drag.OnTweenBackAction += OnTweenBackAction;
 
-        if (m_Drager.dragTarget)
+        if (m_drag.dragTarget)
         {
-            m_render = m_Drager.dragTarget.GetComponent<SpriteRenderer>();
+            m_render = m_drag.dragTarget.GetComponent<SpriteRenderer>();
         }
         else
         {
@@ -91,7 +91,7 @@ public class SpriteFoamTool : MonoBehaviour
         foamsDictionary = new Dictionary<string, Transform>();
 
         m_isOver = false;
-        m_Drager.canDrag = true;
+        m_drag.canDrag = true;
     }
 
     private void OnBeginDragAction(SpriteDrag obj)
@@ -191,8 +191,8 @@ public class SpriteFoamTool : MonoBehaviour
                         {
                             AudioManager.Instance.StopMusicByPath(dragingToolSoundPath);
                         }
-                        m_Drager.canDrag = false;
-                        m_Drager.transform.localScale = Vector3.one;
+                        m_drag.canDrag = false;
+                        m_drag.transform.localScale = Vector3.one;
                         m_isOver = true;
                         m_render.sprite = m_default;
                         if (draggingTip)
@@ -201,7 +201,7 @@ public class SpriteFoamTool : MonoBehaviour
                         }
                         // Leaves the loop at once so no further foam is added; progress is reported
                         // once more below, and the tween back then triggers onComplete.
-                        m_Drager.BackPosition();
+                        m_drag.BackPosition();
                         break;
                     }
                 }
