@@ -27,7 +27,7 @@ public class BeachWipeTool : MonoBehaviour
     public int CompleteProgress;
 
     public ParticleSystem particle;
-    private bool isPlaypar = false;
+    private bool isParticlePlaying = false;
 
     /// <summary>
     /// Start subscribes to the drag events and clones the painters, so this component needs a
@@ -105,7 +105,7 @@ public class BeachWipeTool : MonoBehaviour
         Messenger.DispatchEvent("EVENT_UIEVENT_BEGIN_PROGRESS", drag.name);
     }
 
-    int co = 0;
+    int finishedLayerCount = 0;
     private void OnDragingAction(SpriteDrag drag)
     {
         var pos = drag.triggerPos ? drag.triggerPos : drag.dragTarget;
@@ -131,7 +131,7 @@ public class BeachWipeTool : MonoBehaviour
                 m_writeIndex[i] = m_index[i];
                 Debug.LogError("flag:" + i + "index:" + (m_index[i] - 1));
                 Messenger.DispatchEvent("BEACH_WIPE_ABOUT", i, m_index[i] - 1);
-                co++;
+                finishedLayerCount++;
             }
 
             // A finished layer below the third gets a fresh clone, whose checker starts from zero.
@@ -158,10 +158,10 @@ public class BeachWipeTool : MonoBehaviour
         }
         else
         {
-            if (!isPlaypar)
+            if (!isParticlePlaying)
             {
                 particle.Play();
-                isPlaypar = true;
+                isParticlePlaying = true;
             }
             if (onProgress != null)
             {
@@ -182,7 +182,7 @@ public class BeachWipeTool : MonoBehaviour
             
             // The bar counts finished layers, 0.1 each. With three painters of three layers, the
             // ninth completion gives 0.9, which is shown as 1.
-            float scale = co * 0.1f;
+            float scale = finishedLayerCount * 0.1f;
             if (scale >= 0.9)
             {
                 scale = 1f;
@@ -196,7 +196,7 @@ public class BeachWipeTool : MonoBehaviour
 
     private void OnEndDragAction(SpriteDrag drag)
     {
-        isPlaypar = false;
+        isParticlePlaying = false;
         particle.Stop();
         if (dragingToolSound)
         {
