@@ -36,14 +36,14 @@ public class UGUIDragLine:MonoBehaviour
                 var maxPointTransform = dragStartPos.position.y > dragEndPos.position.y
                     ? dragStartPos
                     : dragEndPos;   
-                var zclampedValueY = Mathf.Clamp(m_Drag.dragTarget.position.y, minPointTransform.position.y, maxPointTransform.position.y);   
+                var clampedY = Mathf.Clamp(m_Drag.dragTarget.position.y, minPointTransform.position.y, maxPointTransform.position.y);   
 
                 // Linear interpolation of x from the clamped y: ends at (0,0) and (2,4) with y
                 // clamped to 2 give x = 1.
                 if (maxPointTransform.position.y - minPointTransform.position.y != 0)
-                   dragTargetpos.x = (maxPointTransform.position.x - minPointTransform.position.x)*(zclampedValueY- minPointTransform.position.y) / (maxPointTransform.position.y -   
+                   dragTargetpos.x = (maxPointTransform.position.x - minPointTransform.position.x)*(clampedY- minPointTransform.position.y) / (maxPointTransform.position.y -   
                        minPointTransform.position.y)+ minPointTransform.transform.position.x;     
-                dragTargetpos.y = zclampedValueY;
+                dragTargetpos.y = clampedY;
                 m_Drag.dragTarget .position = dragTargetpos;
             }
             else
@@ -54,14 +54,14 @@ public class UGUIDragLine:MonoBehaviour
                 var maxPointTransform = dragStartPos.position.x > dragEndPos.position.x
                     ? dragStartPos
                     : dragEndPos; 
-                var zclampedValueX = Mathf.Clamp(m_Drag.dragTarget.position.x, minPointTransform.position.x, maxPointTransform.position.x);
+                var clampedX = Mathf.Clamp(m_Drag.dragTarget.position.x, minPointTransform.position.x, maxPointTransform.position.x);
                 // Same mapping across the horizontal span: ends at (0,0) and (4,2) with x clamped
                 // to 2 give y = 1.
                 if (maxPointTransform.position.x - minPointTransform.position.x != 0)
-                    dragTargetpos.y =(maxPointTransform.position.y - minPointTransform.position.y)*(zclampedValueX- minPointTransform.position.x) / (maxPointTransform.position.x -
+                    dragTargetpos.y =(maxPointTransform.position.y - minPointTransform.position.y)*(clampedX- minPointTransform.position.x) / (maxPointTransform.position.x -
                                      minPointTransform.position.x)+ minPointTransform.transform.position.y;   
                 
-                dragTargetpos.x = zclampedValueX;
+                dragTargetpos.x = clampedX;
                 m_Drag.dragTarget .position = dragTargetpos;
             }
         }
