@@ -173,7 +173,7 @@ public class SpriteAddBubbleTool : MonoBehaviour
         var bubble = GameObject.Instantiate<Transform>(prefab);
         // The counter is static, so names keep increasing across every instance and every scene
         // load.
-        bubble.name = (first++).ToString();
+        bubble.name = (nextBubbleNumber++).ToString();
         if (UseTriggerColliderAsParent)
         {
             bubble.SetParent(parent);
@@ -210,7 +210,7 @@ public class SpriteAddBubbleTool : MonoBehaviour
             m_onComplete.Invoke();
         }
     }
-    static int first = 1;
+    static int nextBubbleNumber = 1;
     protected virtual void OnToolHoverOut()
     {
         if (!string.IsNullOrEmpty(hoverSoundPath))
