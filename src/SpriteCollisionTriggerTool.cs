@@ -20,7 +20,7 @@ public class SpriteCollisionTriggerTool : MonoBehaviour
     /// <summary>
     /// Cleared by the tween back and by OnDisable, but not by the end of the drag itself.
     /// </summary>
-    protected bool m_isSendedHover = false; //tool 是否保持悬停
+    protected bool m_hasSentHover = false; //tool 是否保持悬停
 
     [SerializeField]
     protected UnityEvent m_onHover = new UnityEvent();
@@ -79,7 +79,7 @@ public class SpriteCollisionTriggerTool : MonoBehaviour
         {
             shadow.SetActive(true);
         }
-        m_isSendedHover = false;
+        m_hasSentHover = false;
     }
     protected virtual void OnToolHover(GameObject target)
     {
@@ -91,7 +91,7 @@ public class SpriteCollisionTriggerTool : MonoBehaviour
         {
             // With sendHoverOnce set, later hovers in the same drag are ignored until the tool
             // tweens back.
-            if (m_isSendedHover)
+            if (m_hasSentHover)
             {
                 return;
             }
@@ -114,7 +114,7 @@ public class SpriteCollisionTriggerTool : MonoBehaviour
                 }
 
                 m_hoverCollider2D = hover;
-                m_isSendedHover = true;
+                m_hasSentHover = true;
                 m_onHover.Invoke();
                 break;
             }
@@ -201,7 +201,7 @@ public class SpriteCollisionTriggerTool : MonoBehaviour
 
     private void OnDisable()
     {
-        m_isSendedHover = false;
+        m_hasSentHover = false;
         // Only a drag in progress is ended; with none, no listener hears of a drop.
         if (m_drag && m_drag.isDragging)
         {
