@@ -25,7 +25,7 @@ public class WipeTool : MonoBehaviour
 
     public ParticleSystem[] particles;
 
-    private bool[] isPlayParticleSystem;
+    private bool[] hasPlayedParticle;
 
     SpriteDrag m_drag;
     private Collider2D m_colliderSelf;
@@ -75,7 +75,7 @@ public class WipeTool : MonoBehaviour
         }
         if (particles != null && particles.Length > 0)
         {
-            isPlayParticleSystem = new bool[particles.Length];
+            hasPlayedParticle = new bool[particles.Length];
         }
     }
 
@@ -136,13 +136,13 @@ public class WipeTool : MonoBehaviour
 
             // The flag makes each painter's particle and sound play only once, the first time it
             // reaches full coverage.
-            if (particles != null && isPlayParticleSystem != null &&
+            if (particles != null && hasPlayedParticle != null &&
                 particles.Length > 0 && i >= 0 && i < particles.Length &&
-                m_checkers[i].Progress >= 1 && !isPlayParticleSystem[i])
+                m_checkers[i].Progress >= 1 && !hasPlayedParticle[i])
             {
                 particles[i].Play();
                 AudioManager.Instance.PlaySoundEffect("Tools/particle", 1f, 0f, true);
-                isPlayParticleSystem[i] = true;
+                hasPlayedParticle[i] = true;
             }
         }
 
