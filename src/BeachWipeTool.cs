@@ -74,7 +74,7 @@ public class BeachWipeTool : MonoBehaviour
             // Layers are counted from 1. m_writeIndex starts at 0, so the first finished layer is
             // always reported.
             m_index[i] = 1;
-            var paint = Instantiate(painters[i].transform.gameObject);
+            var paint = Instantiate(painters[i].gameObject);
             m_curPainters[i] = paint.GetComponent<RenderTexturePainter>();
             m_checkers[i] = paint.GetComponent<PaintCompleteChecker>();
             paint.name = i + "clone";
@@ -228,7 +228,7 @@ public class BeachWipeTool : MonoBehaviour
     /// </summary>
     protected virtual void CreateTempPainter(int index)
     {
-        var paint = Instantiate(painters[index].transform.gameObject);
+        var paint = Instantiate(painters[index].gameObject);
         m_curPainters[index] = paint.GetComponent<RenderTexturePainter>();
         m_checkers[index] = paint.GetComponent<PaintCompleteChecker>();
         paint.name = index + "clone";

@@ -42,7 +42,7 @@ public class UGUIDragLine:MonoBehaviour
                 // clamped to 2 give x = 1.
                 if (maxPointTransform.position.y - minPointTransform.position.y != 0)
                    dragTargetpos.x = (maxPointTransform.position.x - minPointTransform.position.x)*(clampedY- minPointTransform.position.y) / (maxPointTransform.position.y -   
-                       minPointTransform.position.y)+ minPointTransform.transform.position.x;     
+                       minPointTransform.position.y)+ minPointTransform.position.x;     
                 dragTargetpos.y = clampedY;
                 m_Drag.dragTarget .position = dragTargetpos;
             }
@@ -59,7 +59,7 @@ public class UGUIDragLine:MonoBehaviour
                 // to 2 give y = 1.
                 if (maxPointTransform.position.x - minPointTransform.position.x != 0)
                     dragTargetpos.y =(maxPointTransform.position.y - minPointTransform.position.y)*(clampedX- minPointTransform.position.x) / (maxPointTransform.position.x -
-                                     minPointTransform.position.x)+ minPointTransform.transform.position.y;   
+                                     minPointTransform.position.x)+ minPointTransform.position.y;   
                 
                 dragTargetpos.x = clampedX;
                 m_Drag.dragTarget .position = dragTargetpos;

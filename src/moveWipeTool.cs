@@ -24,7 +24,7 @@ public class moveWipeTool : MonoBehaviour
     void Update()
     {
         // Needs a camera tagged MainCamera; the painters take screen coordinates.
-        Vector3 screenPos = Camera.main.WorldToScreenPoint(this.gameObject.transform.position);
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
         for (int i = 0; i < painters.Length; i++)
         {
             painters[i].Drawing(screenPos, null, false);
