@@ -74,9 +74,9 @@ public class SpriteAddBubbleTool : MonoBehaviour
     {
         // The target colliders stay off until a drag begins, so hover checks only find them during
         // a drag.
-        foreach (var i in cols)
+        foreach (var col in cols)
         {
-            i.enabled = false;
+            col.enabled = false;
         }
         m_drag = GetComponent<SpriteDrag>();
         m_drag.OnBeginDragAction += OnBeginDragAction;
@@ -118,9 +118,9 @@ public class SpriteAddBubbleTool : MonoBehaviour
     {
         // Only the first collider in the array is checked; an empty array would throw here.
         var hover = hoverObjs[0];
-        foreach (var i in cols)
+        foreach (var col in cols)
         {
-            if (i && i.gameObject == hover.gameObject)
+            if (col && col.gameObject == hover.gameObject)
             {
                 if (!string.IsNullOrEmpty(hoverSoundPath))
                 {
@@ -134,7 +134,7 @@ public class SpriteAddBubbleTool : MonoBehaviour
                 // the last hover, so holding still adds nothing.
                 if (Vector2.Distance(pos, m_dragPos) > movingCheck)
                 {
-                    AddBubble(m_drag.dragTarget.position, i.transform);
+                    AddBubble(m_drag.dragTarget.position, col.transform);
                 }
                 // The position is stored even when no bubble is added, so the next step is
                 // measured from here.
@@ -248,11 +248,11 @@ public class SpriteAddBubbleTool : MonoBehaviour
             AudioManager.Instance.PlayMusic(startDragSoundTipPath, 1f, false, false, true);
         }
 
-        foreach (var i in cols)
+        foreach (var col in cols)
         {
-            if (i)
+            if (col)
             {
-                i.enabled = true;
+                col.enabled = true;
             }
         }
         if (shadow)
@@ -284,11 +284,11 @@ public class SpriteAddBubbleTool : MonoBehaviour
             AudioManager.Instance.StopMusicByPath(draggingSoundPath);
         }
 
-        foreach (var i in cols)
+        foreach (var col in cols)
         {
-            if (i)
+            if (col)
             {
-                i.enabled = false;
+                col.enabled = false;
             }
         }
         OnToolHoverOut();

@@ -97,9 +97,9 @@ public class SpriteCollisionTriggerTool : MonoBehaviour
             }
         }
         var hover = hoverObjs[0];
-        foreach (var i in cols)
+        foreach (var col in cols)
         {
-            if (i && i.gameObject == hover.gameObject)
+            if (col && col.gameObject == hover.gameObject)
             {
                 if (!string.IsNullOrEmpty(hoverSoundPath))
                 {
